@@ -1,0 +1,59 @@
+using System;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace ZenvaDor.Protocol
+{
+	/// <summary>
+	/// GetOrderID命令的返回的对象
+	/// </summary>
+	[XmlRoot(ElementName="shopexapiresponse")]
+	public class GetNewOrderID_ResponseObject : ResponseObject, IXmlSerializable 
+	{
+		/// <summary>
+		/// GetNewOrderID Response的命名空间
+		/// </summary>
+		public const String Namespace = "http://api.beldevan.cn/response_get_neworderid.dtd";
+
+		private GetNewOrderID_ResponseMainData _maindata = new GetNewOrderID_ResponseMainData();
+
+		public GetNewOrderID_ResponseObject()
+		{
+			_command = "GetNewOrderID";
+		}
+		
+		/// <summary>
+		/// 从XML获得命令对象(反序列化为对象)
+		/// </summary>
+		public override object DeserializeFromXml(string xml)
+		{
+			return Deserialize(xml);
+		}
+
+		public override string SerializeToXml()
+		{
+			return Serialize(Namespace);
+		}
+
+		/// <summary>
+		/// 核心数据
+		/// </summary>
+		[XmlElement("maindata", Type=typeof(GetNewOrderID_ResponseMainData))]
+		public GetNewOrderID_ResponseMainData MainData
+		{
+			get
+			{
+				return _maindata;
+			}
+			set
+			{
+				_maindata = value;
+			}
+		}
+
+		public override ResponseMainData GetResponseMainData()
+		{
+			return _maindata;
+		}
+	}
+}

@@ -12,8 +12,19 @@ namespace ShopUI
 	{
 		#region Win32 API函数
 
-		[DllImportAttribute("user32.dll", EntryPoint = "SendMessageA")]
-		public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
+		//Mono下user32.dll的SendMessage不会投递消息，改为在窗体线程中同步调用WndProc
+		public int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam)
+		{
+			this.Invoke(new MessageHandler(this.DeliverMessage), new object[] {Message.Create(hwnd, wMsg, wParam, lParam)});
+			return 0;
+		}
+
+		private delegate void MessageHandler(Message m);
+
+		private void DeliverMessage(Message m)
+		{
+			this.WndProc(ref m);
+		}
 
 		#endregion
 

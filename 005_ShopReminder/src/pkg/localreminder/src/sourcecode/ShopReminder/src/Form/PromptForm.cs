@@ -30,8 +30,19 @@ namespace ShopReminder
 		private const int UM_NewGoodsCommentReceived = WM_USER + 103;
 		private const int UM_NewOrderStatReceived = WM_USER + 104;
 	
-		[DllImport("user32.dll", EntryPoint = "SendMessageA")]
-		public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
+		//Mono下user32.dll的SendMessage不会投递消息，改为在窗体线程中同步调用WndProc
+		public int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam)
+		{
+			this.Invoke(new MessageHandler(this.DeliverMessage), new object[] {Message.Create(hwnd, wMsg, wParam, lParam)});
+			return 0;
+		}
+
+		private delegate void MessageHandler(Message m);
+
+		private void DeliverMessage(Message m)
+		{
+			this.WndProc(ref m);
+		}
 	
 		#region 字段
 		private System.Windows.Forms.PictureBox pictureBox1;

@@ -1,4 +1,3 @@
-using ShopLib.DataAccess;
 using ShopLib;
 
 namespace ShopReminder

@@ -7,7 +7,6 @@ using System.Net;
 using System.Windows.Forms;
 
 using ShopLib.Util;
-using ShopLib.Web;
 using ShopLib.Proxy;
 using ShopLib.Config;
 

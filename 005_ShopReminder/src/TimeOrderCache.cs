@@ -1,6 +1,5 @@
 using System;
 
-using ShopReminder.BizProcess;
 using ShopReminder.Components;
 
 using ZenvaDor.Schema;

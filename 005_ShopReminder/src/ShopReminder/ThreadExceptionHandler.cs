@@ -4,12 +4,6 @@ using System.Threading;
 using System.Data.SqlClient;
 
 using ShopLib;
-using ShopLib.Entities;
-using ShopLib.Entities.Loaders;
-using ShopLib.Entities.Savers.OpenFiles;
-using ShopLib.Entities.FileFormat;
-using ShopLib.Logging;
-using ShopLib.SqlSchema.Server;
 
 using SoapProxy;
 using ZenvaDor;

@@ -100,7 +100,7 @@ namespace ShopReminder.Components
 				_checkProxy.Dispose();
 				_checkProxy = null;
 			}
-			_checkProxy = new OrderProxy(SysConfig.ShopExApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
+			_checkProxy = new OrderProxy(SysConfig.BeldeVanApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
 			_checkProxy.CheckNewOrder(SysConfig.ShopID,SysConfig.LastCheckOrderTime,true,SysConfig.CheckIntervalSeconds,SysConfig.CheckTaskTimeoutSeconds);
 			_taskState = TaskStateType.Checking;
 
@@ -147,7 +147,7 @@ namespace ShopReminder.Components
 			{
 				try
 				{
-					string rawData = SoapProxy.ProxyFactory.GetApiProxy(SysConfig.ShopExSoapApiServiceUrl,SysConfig.ServiceToken).GetNewOrderMessage(SysConfig.ShopID,Utils.DateTimeToSeconds(SysConfig.LastCheckOrderMessageTime));
+					string rawData = SoapProxy.ProxyFactory.GetApiProxy(SysConfig.BeldeVanSoapApiServiceUrl,SysConfig.ServiceToken).GetNewOrderMessage(SysConfig.ShopID,Utils.DateTimeToSeconds(SysConfig.LastCheckOrderMessageTime));
 					orderMessages messages = new orderMessages();
 					System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(rawData,System.Xml.XmlNodeType.Document,null);
 					reader.XmlResolver = null;
@@ -168,7 +168,7 @@ namespace ShopReminder.Components
 			{
 				try
 				{
-					string rawData = SoapProxy.ProxyFactory.GetApiProxy(SysConfig.ShopExSoapApiServiceUrl,SysConfig.ServiceToken).GetNewShopBBS(SysConfig.ShopID,Utils.DateTimeToSeconds(SysConfig.LastCheckShopBBSTime));
+					string rawData = SoapProxy.ProxyFactory.GetApiProxy(SysConfig.BeldeVanSoapApiServiceUrl,SysConfig.ServiceToken).GetNewShopBBS(SysConfig.ShopID,Utils.DateTimeToSeconds(SysConfig.LastCheckShopBBSTime));
 					shopBbsList messages = new shopBbsList();
 					System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(rawData,System.Xml.XmlNodeType.Document,null);
 					reader.XmlResolver = null;
@@ -191,7 +191,7 @@ namespace ShopReminder.Components
 				_checkMessageInterval = 0;
 				try
 				{
-					string rawData = SoapProxy.ProxyFactory.GetApiProxy(SysConfig.ShopExSoapApiServiceUrl,SysConfig.ServiceToken).GetNewGoodsComment(SysConfig.ShopID,Utils.DateTimeToSeconds(SysConfig.LastCheckGoodsCommentTime));
+					string rawData = SoapProxy.ProxyFactory.GetApiProxy(SysConfig.BeldeVanSoapApiServiceUrl,SysConfig.ServiceToken).GetNewGoodsComment(SysConfig.ShopID,Utils.DateTimeToSeconds(SysConfig.LastCheckGoodsCommentTime));
 					goodsComments messages = new goodsComments();
 					System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(rawData,System.Xml.XmlNodeType.Document,null);
 					reader.XmlResolver = null;
@@ -224,7 +224,7 @@ namespace ShopReminder.Components
 				}
 				string orderId = _statControl.Pop();
 				Context.Current.AppLog.WriteDebug("Monitor:Start Receive Order " + orderId);
-				_dataProxy = new OrderProxy(SysConfig.ShopExApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
+				_dataProxy = new OrderProxy(SysConfig.BeldeVanApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
 				_dataProxy.GetOrder(SysConfig.ShopID,orderId,true,SysConfig.ReceiveDataIntervalSeconds,SysConfig.ReceiveDataTimeoutSeconds);
 				_taskState = TaskStateType.DataReceiving;
 				return;
@@ -322,7 +322,7 @@ namespace ShopReminder.Components
 				bool loginSuccess = false;
 				try 
 				{
-					LoginProxy proxy = new LoginProxy(SysConfig.ShopExApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
+					LoginProxy proxy = new LoginProxy(SysConfig.BeldeVanApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
 					proxy.Login(SysConfig.ServerAdminLoginAs,SysConfig.ServerAdminUser,SysConfig.ServerAdminPassword,false);
 					if (proxy.LoginOK)
 					{

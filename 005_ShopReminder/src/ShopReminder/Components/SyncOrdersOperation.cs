@@ -90,7 +90,7 @@ namespace ShopReminder.Components
 			try
 			{
 				ReceiveOperationProgress(progress);
-				OrderProxy proxy = new OrderProxy(SysConfig.ShopExApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
+				OrderProxy proxy = new OrderProxy(SysConfig.BeldeVanApiServiceUrl,SysConfig.ProxyConfig,SysConfig.ServiceToken);
 				OrderControl control = new OrderControl();
 				if (_date.Length == 6)
 				{

@@ -1391,7 +1391,7 @@ namespace ShopReminder
 
                                     string filename = Path.Combine(
                                         SysConfig.OrderDataPath,
-                                        originalOrderID.Substring(0, 6) + "\\" + originalOrderID + ".dat");
+                                        Path.Combine(originalOrderID.Substring(0, 6), originalOrderID + ".dat"));
                                     originalOrder.SaveOrdersToFile(filename);
                                 }
                             }

@@ -372,7 +372,7 @@ namespace ShopReminder
 				orderControl.Push(neworders);
 				this._timeOrderCache.SetOrders(orderControl.Orders);
 
-				string orderFile = Path.Combine(SysConfig.OrderDataPath, dt.ToString("yyyyMM") + "\\" + dt.ToString("yyyyMMdd") + ".dat");
+				string orderFile = Path.Combine(SysConfig.OrderDataPath, Path.Combine(dt.ToString("yyyyMM"), dt.ToString("yyyyMMdd") + ".dat"));
 				orderControl.SaveOrdersToFile(orderFile);
 				OrderIndexControl.instance.UpdateIndex(neworders, dt.ToString("yyyyMMdd"));
 
@@ -397,7 +397,7 @@ namespace ShopReminder
 			this._orderMessage.time = msgRow.uptimestring;
 			this._orderMessage.unixtime = msgRow.uptime;
 
-			string dataFile = System.IO.Path.Combine(SysConfig.OrderDataPath, dt.ToString("yyyyMM") + "\\orderMessage.dat");
+			string dataFile = System.IO.Path.Combine(SysConfig.OrderDataPath, System.IO.Path.Combine(dt.ToString("yyyyMM"), "orderMessage.dat"));
 			if (System.IO.File.Exists(dataFile)) 
 			{
 				orderMessages localMessages = new orderMessages();
@@ -424,7 +424,7 @@ namespace ShopReminder
 			this._shopBbs.time = msgRow.uptimestring;
 			this._shopBbs.unixtime = msgRow.uptime;
 
-			string dataFile = System.IO.Path.Combine(SysConfig.OrderDataPath, dt.ToString("yyyyMM") + "\\shopBbs.dat");
+			string dataFile = System.IO.Path.Combine(SysConfig.OrderDataPath, System.IO.Path.Combine(dt.ToString("yyyyMM"), "shopBbs.dat"));
 			if (System.IO.File.Exists(dataFile)) 
 			{
 				shopBbsList localBbs = new shopBbsList();
@@ -451,7 +451,7 @@ namespace ShopReminder
 			this._goodsComment.time = msgRow.uptimestring;
 			this._goodsComment.unixtime = msgRow.uptime;
 
-			string dataFile = System.IO.Path.Combine(SysConfig.OrderDataPath, dt.ToString("yyyyMM") + "\\goodsComment.dat");
+			string dataFile = System.IO.Path.Combine(SysConfig.OrderDataPath, System.IO.Path.Combine(dt.ToString("yyyyMM"), "goodsComment.dat"));
 			if (System.IO.File.Exists(dataFile)) 
 			{
 				goodsComments localComments = new goodsComments();

@@ -10,7 +10,7 @@ namespace ShopReminder.Controls
 	public class PopWinNotifier : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.Label lblTitle;
-		private System.Windows.Forms.LinkLabel lblContent;
+		private System.Windows.Forms.Label lblContent;
 		private System.Windows.Forms.Timer tmrHide;
 		private object _data;
 
@@ -22,7 +22,7 @@ namespace ShopReminder.Controls
 		public PopWinNotifier()
 		{
 			this.lblTitle = new System.Windows.Forms.Label();
-			this.lblContent = new System.Windows.Forms.LinkLabel();
+			this.lblContent = new System.Windows.Forms.Label();
 			this.tmrHide = new System.Windows.Forms.Timer();
 
 			this.lblTitle.Dock = DockStyle.Top;
@@ -30,7 +30,8 @@ namespace ShopReminder.Controls
 			this.lblTitle.Font = new Font(this.Font, FontStyle.Bold);
 			this.lblContent.Dock = DockStyle.Fill;
 			this.lblContent.TextAlign = ContentAlignment.MiddleCenter;
-			this.lblContent.LinkBehavior = LinkBehavior.HoverUnderline;
+			this.lblContent.ForeColor = Color.FromArgb(11, 93, 129);
+			this.lblContent.Cursor = Cursors.Hand;
 			this.lblContent.Click += new EventHandler(this.lblContent_Click);
 			this.tmrHide.Tick += new EventHandler(this.tmrHide_Tick);
 

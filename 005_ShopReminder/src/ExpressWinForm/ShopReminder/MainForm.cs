@@ -55,6 +55,8 @@ namespace ShopReminder
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			ShopUI.ControlHelper.FillBlankImages(this.imageList1, 4);
+			ShopUI.ControlHelper.FillBlankImages(this.imageList2, 2);
 
 			this.Text = Context.Current.GetResString("MainForm.Text");
 			this.tbtDateTree.Text = Context.Current.GetResString("MainForm.tbtDateTree.Text");

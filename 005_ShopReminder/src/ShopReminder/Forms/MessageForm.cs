@@ -91,6 +91,8 @@ namespace ShopReminder
 		public MessageForm()
 		{
 			InitializeComponent();
+			ShopUI.ControlHelper.FillBlankImages(this.imageList1, 2);
+			ShopUI.ControlHelper.FillBlankImages(this.imageList2, 3);
 
 			this.Text=Context.Current.GetResString("MessageForm.Text");
 

@@ -112,6 +112,7 @@ namespace ShopReminder
 			// Windows 窗体设计器支持所必需的
 			//
 			InitializeComponent();
+			ShopUI.ControlHelper.FillBlankImages(this.imageList1, 4);
 
 			SetNavStatus();
 			

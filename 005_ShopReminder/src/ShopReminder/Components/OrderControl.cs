@@ -108,17 +108,17 @@ namespace ShopReminder.Components
 		}
 
 		/// <summary>
-		/// 为显示准备订单数据：订单状态和支付状态按当前语言显示
+		/// 为显示准备订单数据：缺少订单状态和支付状态名称时按状态值以当前语言补上
 		/// </summary>
 		public void InitOrderDataSet(orders data)
 		{
 			foreach (orders.orderRow row in data.order.Rows)
 			{
-				if (!row.IsordstateNull())
+				if (!row.IsordstateNull() && (row.IsordstatenameNull() || row.ordstatename == ""))
 				{
 					row.ordstatename = Context.Current.GetResString("OrderStateType." + ((OrderStateType)row.ordstate).ToString());
 				}
-				if (!row.IsifskNull())
+				if (!row.IsifskNull() && (row.IspaystatenameNull() || row.paystatename == ""))
 				{
 					row.paystatename = Context.Current.GetResString("PaymentStateType." + ((PaymentStateType)row.ifsk).ToString());
 				}

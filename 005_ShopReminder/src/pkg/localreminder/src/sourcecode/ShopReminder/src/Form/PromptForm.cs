@@ -634,6 +634,8 @@ namespace ShopReminder
 
 		private void PromptForm_Closed(object sender, System.EventArgs e)
 		{
+			//Mono下退出时仍显示的托盘图标在回收时会出错，先隐藏
+			this.notifyIcon1.Visible = false;
 			monitor.Stop();
 			this.mainForm.Close();
 			this.msgForm.Close();

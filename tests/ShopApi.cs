@@ -21,7 +21,7 @@ namespace ShopReminder.Tests
 		public readonly int Port;
 		public readonly string Url;
 		public readonly string Token = Path.Combine(Stubs, "shopapi/token.cer");
-		readonly Process server;
+		Process server;
 
 		public ShopApi()
 		{
@@ -31,6 +31,12 @@ namespace ShopReminder.Tests
 			Port = ((System.Net.IPEndPoint)t.LocalEndpoint).Port;
 			t.Stop();
 			Url = "http://127.0.0.1:" + Port + "/api/xml.php";
+			Start();
+		}
+
+		/// <summary>（再）启动替身，端口不变</summary>
+		public void Start()
+		{
 			server = AppRun.Start(Dir, "python3", "\"" + Path.Combine(Stubs, "shopapi/shopapi.py") + "\" --data data.json --port " + Port);
 			for (int i = 0; i < 100; i++)
 			{
@@ -53,10 +59,15 @@ namespace ShopReminder.Tests
 			File.WriteAllText(file, edit(File.ReadAllText(file)));
 		}
 
-		public void Dispose()
+		public void Stop()
 		{
 			if (!server.HasExited) server.Kill();
 			server.WaitForExit();
+		}
+
+		public void Dispose()
+		{
+			Stop();
 			Directory.Delete(Dir, true);
 		}
 	}

@@ -36,12 +36,12 @@ namespace ShopReminder.Tests
 			Directory.Delete(dir, true);
 		}
 
-		string Config(bool autoLogin, string password)
+		string Config(bool autoLogin, string password, params string[] more)
 		{
 			string file = Path.Combine(dir, "ShopReminder.exe.config");
 			File.WriteAllText(file, "<configuration><appSettings>" + string.Concat(new[] {
 				"BeldeVanApiServiceUrl=" + api.Url, "ServerAdminUser=admin", "ServerAdminPassword=" + password,
-				"SaveAccount=True", "AutoLogin=" + autoLogin, "CheckIntervalSeconds=5" }
+				"SaveAccount=True", "AutoLogin=" + autoLogin, "CheckIntervalSeconds=5" }.Concat(more)
 				.Select(kv => "<add key=\"" + kv.Split('=')[0] + "\" value=\"" + kv.Split('=')[1] + "\" />")) + "</appSettings></configuration>");
 			return file;
 		}
@@ -90,6 +90,40 @@ namespace ShopReminder.Tests
 			Assert.Equal(0, AppRun.Wait(AppRun.Start(dir, "xdotool", "key Return"), 30000));
 			Assert.True(WaitFor(() => File.ReadAllText(config).Contains("21232f297a57a5a743894a0e4a801fc3"), 30), File.ReadAllText(config));
 			Assert.False(app.HasExited);
+		}
+
+		/// <summary>在线状态：替身停掉时监视改为 Offline，再回答时改回 Online（见 Log/ 中的日志）</summary>
+		[Fact]
+		public void MonitorGoesOfflineWhenApiStopsAndOnlineWhenItAnswers()
+		{
+			Config(true, "21232f297a57a5a743894a0e4a801fc3", "ValidateLoginIntervalSeconds=1", "TryAgainSeconds=1", "MonitorIntervalSeconds=1");
+			Func<string, int> count = status => Directory.Exists(Path.Combine(dir, "Log")) ? Regex.Matches(string.Concat(Directory.GetFiles(Path.Combine(dir, "Log"))
+				.Select(File.ReadAllText)), "Monitor:Status Changed To " + status).Count : 0;
+			app = AppRun.Start(dir, "mono", "ShopReminder.exe -noupdate");
+			try
+			{
+				Assert.True(WaitFor(() => count("Online") == 1, 60), "not online");
+				api.Stop();
+				Assert.True(WaitFor(() => count("Offline") == 1, 30), "not offline");
+			}
+			finally { api.Start(); }
+			Assert.True(WaitFor(() => count("Online") == 2, 30), "not online again");
+		}
+
+		/// <summary>不带 -noupdate：以本程序的路径启动 VelreVio；已有 newver.xml 时程序退出，由 VelreVio 更新后以 -noupdate 重启</summary>
+		[Fact]
+		public void WithoutNoUpdateTheUpdaterGetsTheProgramsPath()
+		{
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VelreVio.exe"), Path.Combine(dir, "VelreVio.exe"));
+			Func<int, string> info = v => "<UpdateInfo><Update><UpdateUrl>-</UpdateUrl><UpdateVer>" + v + "</UpdateVer><Item><File>ShopReminder.exe</File><Ver>1.0." + v + "</Ver><Url>-</Url></Item></Update></UpdateInfo>";
+			File.WriteAllText(Path.Combine(dir, "ver.xml"), info(1));
+			File.WriteAllText(Path.Combine(dir, "newver.xml"), info(2));
+			Directory.CreateDirectory(Path.Combine(dir, "cache")); // 新版本是个记下启动参数的脚本
+			File.WriteAllText(Path.Combine(dir, "cache/ShopReminder.exe"), "#!/bin/sh\necho \"$*\" > \"$(dirname \"$0\")/started.log\"\n");
+			AppRun.Wait(AppRun.Start(dir, "chmod", "+x ShopReminder.exe cache/ShopReminder.exe"));
+			Assert.Equal(0, AppRun.Wait(app = AppRun.Start(dir, "mono", "ShopReminder.exe"), 30000));
+			Assert.Equal("-noupdate", AppRun.ReadWhenThere(Path.Combine(dir, "started.log")));
+			Assert.Contains("start by:" + Path.Combine(dir, "ShopReminder.exe"), File.ReadAllText(Path.Combine(dir, "velrevio.log")));
 		}
 	}
 }

@@ -40,17 +40,6 @@ namespace SoapProxy
 		}
 
 		/// <summary>
-		/// 通讯密钥
-		/// </summary>
-		public ServiceToken Token
-		{
-			get
-			{
-				return _token;
-			}
-		}
-
-		/// <summary>
 		/// 计算签名：MD5(clientid + shopid + sincetime + salt)
 		/// </summary>
 		private string Sign(int shopId, int sinceSeconds)

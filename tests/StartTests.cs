@@ -19,6 +19,7 @@ namespace ShopReminder.Tests
 		readonly ShopApi api;
 		readonly string dir = AppRun.Dir("ShopReminder.exe", "ShopLib.dll", "ShopUI.dll", "ZenvaDor.Definitions.dll", "dataConfig.xml", "defaultDataConfig.xml", "notify.wav");
 		readonly DateTime today = DateTime.Now;
+		string host = "127.0.0.1";
 		Process app;
 
 		public StartTests(ShopApi api)
@@ -40,7 +41,7 @@ namespace ShopReminder.Tests
 		{
 			string file = Path.Combine(dir, "ShopReminder.exe.config");
 			File.WriteAllText(file, "<configuration><appSettings>" + string.Concat(new[] {
-				"BeldeVanApiServiceUrl=" + api.Url, "ServerAdminUser=admin", "ServerAdminPassword=" + password,
+				"BeldeVanApiServiceUrl=" + api.Url.Replace("127.0.0.1", host), "ServerAdminUser=admin", "ServerAdminPassword=" + password,
 				"SaveAccount=True", "AutoLogin=" + autoLogin, "CheckIntervalSeconds=5" }.Concat(more)
 				.Select(kv => "<add key=\"" + kv.Split('=')[0] + "\" value=\"" + kv.Split('=')[1] + "\" />")) + "</appSettings></configuration>");
 			return file;
@@ -52,11 +53,15 @@ namespace ShopReminder.Tests
 			return done();
 		}
 
-		/// <summary>自动登录后监视：新订单连同商品存入今天的订单文件（与已有的合并）并记入索引，订单留言存入 orderMessage.dat</summary>
-		[Fact]
-		public void AutoLoginWatchesAndSavesNewOrdersAndMessages()
+		/// <summary>自动登录后监视：新订单连同商品存入今天的订单文件（与已有的合并）并记入索引，订单留言存入 orderMessage.dat；
+		/// 设了代理时 API 和 SOAP 的请求都经代理（替身也接受代理式请求；API 的主机名只有经代理才到得了）</summary>
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void AutoLoginWatchesAndSavesNewOrdersAndMessages(bool throughProxy)
 		{
-			Config(true, "21232f297a57a5a743894a0e4a801fc3");
+			if (throughProxy) host = "shop.invalid";
+			Config(true, "21232f297a57a5a743894a0e4a801fc3", "useProxy=" + throughProxy, "proxyAddr=127.0.0.1", "proxyPort=" + api.Port);
 			api.Edit(s => Regex.Replace(s, "\"ordertimevalue\": \"[^\"]*\"", "\"ordertimevalue\": \"" + today.ToString("yyyy-MM-dd HH:mm:ss") + "\""));
 			string month = Path.Combine(dir, "Data", today.ToString("yyyyMM")), day = Path.Combine(month, today.ToString("yyyyMMdd") + ".dat");
 			OrderControl earlier = new OrderControl();

@@ -9,6 +9,11 @@ namespace ShopUI
 	/// </summary>
 	public partial class ProgressForm
 	{
+		/// <summary>
+		/// 操作最近报告的进度（百分比）
+		/// </summary>
+		private int _percent = 0;
+
 		private void timer1_Tick(object sender, System.EventArgs e)
 		{
 			//第一次触发时启动操作
@@ -22,6 +27,7 @@ namespace ShopUI
 				return;
 			}
 
+			this.pgb.Value = _percent;
 			if (!_taskThread.IsAlive)
 			{
 				//操作完成

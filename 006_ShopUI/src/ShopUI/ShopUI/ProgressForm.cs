@@ -141,7 +141,8 @@ namespace ShopUI
 
 		public void ReceiveOperationProgress(int percent)
 		{
-			this.pgb.Value = percent;
+			//进度来自操作的线程：记下，由 timer1 在窗体的线程中显示（Mono 下跨线程刷新控件会崩溃）
+			_percent = percent;
 		}
 		public void UpdateProgressInfo(string message)
 		{

@@ -33,7 +33,6 @@ import json
 import secrets
 import sys
 import time
-import urllib.parse
 import xml.etree.ElementTree as ET
 from decimal import Decimal
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
@@ -173,8 +172,6 @@ def xml_api(body):
         if not body.startswith("xmldata=") or "&sign=" not in body:
             raise ApiError("请求格式错误：需要 xmldata 和 sign")
         xml, sign = body[len("xmldata="):].rsplit("&sign=", 1)
-        if not xml.lstrip("\ufeff \r\n\t").startswith("<"):
-            xml = urllib.parse.unquote_plus(xml)  # tolerate an url-encoded client
         try:
             root = ET.fromstring(xml.lstrip("\ufeff").encode("utf-8"))
         except ET.ParseError as e:
@@ -250,16 +247,6 @@ class Handler(BaseHTTPRequestHandler):
     server_version = "ShopApiStandIn/1.0"
 
     def read_body(self):
-        if "chunked" in self.headers.get("Transfer-Encoding", "").lower():
-            raw = b""
-            while True:
-                size = int(self.rfile.readline().split(b";")[0].strip() or b"0", 16)
-                if size == 0:
-                    while self.rfile.readline().strip():
-                        pass
-                    return raw
-                raw += self.rfile.read(size)
-                self.rfile.readline()
         return self.rfile.read(int(self.headers.get("Content-Length") or 0))
 
     def reply(self, status, body):
@@ -278,9 +265,6 @@ class Handler(BaseHTTPRequestHandler):
             self.reply(200, xml_api(body))
         else:
             self.reply(*soap_api(body))
-
-    def do_GET(self):
-        self.reply(200, "<shopapi>ShopEx API stand-in: POST the XML API or SOAP here</shopapi>")
 
 
 def main():

@@ -26,13 +26,15 @@ namespace ShopReminder.Tests
 			return dir;
 		}
 
-		/// <summary>启动外部程序；本机不走代理，msiexec 替身的记录写到 dir/msiexec.log</summary>
+		/// <summary>启动外部程序；本机不走代理，msiexec 替身的记录写到 dir/msiexec.log，浏览器替身（stubs/xdg-open）的写到 dir/browser.log</summary>
 		public static Process Start(string dir, string file, string args)
 		{
 			ProcessStartInfo psi = new ProcessStartInfo(file, args) { WorkingDirectory = dir, UseShellExecute = false };
 			psi.EnvironmentVariables.Remove("http_proxy");
 			psi.EnvironmentVariables.Remove("HTTP_PROXY");
 			psi.EnvironmentVariables["MSIEXEC_LOG"] = Path.Combine(dir, "msiexec.log");
+			psi.EnvironmentVariables["SHOPREMINDER_BROWSER_LOG"] = Path.Combine(dir, "browser.log");
+			psi.EnvironmentVariables["PATH"] = ShopApi.Stubs + ":" + psi.EnvironmentVariables["PATH"];
 			return Process.Start(psi);
 		}
 

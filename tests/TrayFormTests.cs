@@ -167,7 +167,8 @@ class D {
 			}
 		}
 
-		/// <summary>订单详情：首、前、后、末；“获取订单最新信息”显示新状态并经订单索引更新其日订单文件</summary>
+		/// <summary>订单详情：首、前、后、末；“处理订单”取得会话 ID 后在浏览器中经 redirect.php 打开该订单的管理页；
+		/// “获取订单最新信息”显示新状态并经订单索引更新其日订单文件</summary>
 		[Fact]
 		public void OrderFormNavigatesAndRefreshesOrderIntoItsDayFile()
 		{
@@ -176,9 +177,11 @@ class D {
 				string file = Stale("20250310");
 				Write("orderIndex.dat", "2026121010320=20250310\r\n");
 				ShipSecondOrder(api);
-				string[] output = Run("order 20250310 btnLast btnPrev btnNext btnFirst btnNext btnGetNewInfo", Api(api));
-				Assert.Equal(new[] { "2/2", "1/2", "2/2", "1/2", "2/2" }, output.Take(5).Select(l => l.Split(' ')[0]));
-				Assert.EndsWith("订单状态：已发货 [已付款]", output[5]);
+				string[] output = Run("order 20250310 btnLast btnPrev btnNext btnFirst btnNext btnAdminOrder btnGetNewInfo", Api(api));
+				Assert.Equal(new[] { "2/2", "1/2", "2/2", "1/2", "2/2", "2/2" }, output.Take(6).Select(l => l.Split(' ')[0]));
+				Assert.Matches("^http://127.0.0.1:" + api.Port + "/api/redirect.php\\?token=[0-9a-f]{32}&url=http%3a%2f%2f127.0.0.1%3a" + api.Port
+					+ "%2fapi%2f..%2fshopadmin%2fadmin_order.php%3fid%3d2026121010320&uid=&pwd=&loginas=0$", AppRun.ReadWhenThere(Path.Combine(dir, "browser.log")));
+				Assert.EndsWith("订单状态：已发货 [已付款]", output[6]);
 				Assert.Equal(new[] { "2026121009150:旧:old", "2026121010320:已发货:B3003,B3004" }, Saved(file));
 			}
 		}

@@ -22,12 +22,8 @@ namespace ShopReminder.Tests
 				if (name.IndexOf('.') < 0) Directory.CreateDirectory(Path.Combine(dir, name, "200901"));
 				else File.WriteAllText(Path.Combine(dir, name), "x");
 			// Mono 下 Environment.SystemDirectory + "\\msiexec.exe" 即 /msiexec.exe：接上 stubs/msiexec
-			if (!File.Exists("/msiexec.exe"))
-			{
-				string repo = AppDomain.CurrentDomain.BaseDirectory;
-				while (!File.Exists(Path.Combine(repo, "stubs/msiexec"))) repo = Path.GetDirectoryName(repo.TrimEnd('/'));
-				AppRun.Wait(AppRun.Start(dir, "ln", "-sf \"" + Path.Combine(repo, "stubs/msiexec") + "\" /msiexec.exe"));
-			}
+			// （每次都接：Mono 的 File.Exists 对目标已不在的链接也是 true）
+			AppRun.Wait(AppRun.Start(dir, "ln", "-sf \"" + Path.Combine(ShopApi.Stubs, "msiexec") + "\" /msiexec.exe"));
 		}
 
 		public void Dispose()

@@ -15,6 +15,12 @@ namespace ShopReminder
 
 		public AboutForm()
 		{
+			InitializeComponent();
+		}
+
+		#region Windows 窗体设计器生成的代码
+		private void InitializeComponent()
+		{
 			this.lblProduct = new System.Windows.Forms.Label();
 			this.lblVersion = new System.Windows.Forms.Label();
 			this.btnClose = new System.Windows.Forms.Button();
@@ -41,5 +47,6 @@ namespace ShopReminder
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Text = ShopLib.Context.Current.GetResString("PromptForm.cmiAbout.Text");
 		}
+		#endregion
 	}
 }

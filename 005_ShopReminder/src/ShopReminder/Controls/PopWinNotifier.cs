@@ -21,6 +21,12 @@ namespace ShopReminder.Controls
 
 		public PopWinNotifier()
 		{
+			InitializeComponent();
+		}
+
+		#region Windows 窗体设计器生成的代码
+		private void InitializeComponent()
+		{
 			this.lblTitle = new System.Windows.Forms.Label();
 			this.lblContent = new System.Windows.Forms.Label();
 			this.tmrHide = new System.Windows.Forms.Timer();
@@ -43,6 +49,7 @@ namespace ShopReminder.Controls
 			this.StartPosition = FormStartPosition.Manual;
 			this.Size = new Size(220, 120);
 		}
+		#endregion
 
 		/// <summary>
 		/// 附带的数据

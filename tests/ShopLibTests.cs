@@ -1,6 +1,8 @@
+using System.Threading;
 using ShopLib;
 using ShopLib.Operation;
 using ShopLib.Proxy;
+using ShopLib.Task;
 using ShopLib.Util;
 using ZenvaDor.Protocol;
 using Xunit;
@@ -23,6 +25,32 @@ namespace ShopReminder.Tests
 			Assert.False(op.CheckOK);
 			Assert.Equal(0, op.ShopID);
 			Assert.Equal(Context.Current.GetResString("Proxy.ApiOrNetError"), op.ErrorMessage);
+		}
+
+		/// <summary>用户名里有表单的特殊字符（&amp; + % =）时，请求按表单编码送出，服务器照样解出、验签并登录</summary>
+		[Fact]
+		public void CheckConfigOperationSendsFormCharactersEncoded()
+		{
+			using (ShopApi api = new ShopApi())
+			{
+				api.Edit(s => s.Replace("\"loginname\": \"clerk\"", "\"loginname\": \"a&b+c%d=e\""));
+				CheckConfigOperation op = new CheckConfigOperation(api.Url, new WebProxyConfig(), new ServiceToken("shopreminder", "s3cr3t"), 1, "a&b+c%d=e", Utils.MD5("clerk"));
+				op.ExecOperation();
+				Assert.True(op.CheckOK, op.ErrorMessage);
+				Assert.Equal(1, op.ShopID);
+			}
+		}
+
+		/// <summary>按间隔循环的任务：做完的任务等满间隔才再启动，不因超时（短于间隔）提前重启</summary>
+		[Fact]
+		public void IntervalTaskWaitsTheIntervalNotTheTimeout()
+		{
+			int runs = 0;
+			Scheduler schd = new Scheduler();
+			schd.BeginTaskInterval(() => Interlocked.Increment(ref runs), 5, 1);
+			Thread.Sleep(4500);
+			schd.EndTask();
+			Assert.Equal(1, runs);
 		}
 	}
 }

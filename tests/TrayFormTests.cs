@@ -196,12 +196,12 @@ class D {
 			Assert.Equal(new[] { "2025年3月 1", "2025年03月|m1", "2025年03月|q1,q2", "2025年03月|c1" }, Run("msg 202503"));
 		}
 
-		/// <summary>通知设置：读出 .config 中的间隔（2 分）；间隔 0 被拒；新间隔、超时（及单位）与无声音存入 .config</summary>
+		/// <summary>通知设置：读出 .config 中的间隔（2 分，appSettings 里有注释）；间隔 0 被拒；新间隔、超时（及单位）与无声音存入 .config</summary>
 		[Fact]
 		public void SettingFormRefusesZeroAndSavesToConfig()
 		{
 			Assert.Equal(new[] { "2 1 30 0 1", "msg:" + Context.Current.GetResString("SettingForm.TimeIntervalErrorMessage") },
-				Run("set 5 2", Add("CheckIntervalSeconds", 120) + Add("NotifySound", "default")));
+				Run("set 5 2", "<!-- 通知 -->" + Add("CheckIntervalSeconds", 120) + Add("NotifySound", "default")));
 			string config = File.ReadAllText(Path.Combine(dir, "D.exe.config"));
 			foreach (string kv in new[] { Add("CheckIntervalSeconds", 5), Add("CheckTaskTimeoutSeconds", 120), Add("NotifySound", "") })
 				Assert.Contains(kv, config);

@@ -9,8 +9,8 @@ Not the real server: a small local double for trying and testing ShopReminder
 Listens on 127.0.0.1 only.  The data file (JSON, see sample.json) is read again
 at EACH request, so orders/messages can be added while it runs.
 
-XML API: POST to any path, body `xmldata=<xml>&sign=<md5hex(xml + salt)>` (not
-url-encoded; xmldata is everything up to the LAST "&sign=").  Commands Login,
+XML API: POST to any path, form body `xmldata=<xml>&sign=<md5hex(xml + salt)>`
+(url-encoded, decoded as a form like PHP's $_POST).  Commands Login,
 GetNewOrderID, GetOrderInfo, GetRedirectSessionID; answer
 <shopexapiresponse><command/><ver>1.0</ver><result/><maindata/></shopexapiresponse>
 in no namespace.
@@ -36,6 +36,7 @@ import time
 import xml.etree.ElementTree as ET
 from decimal import Decimal
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
+from urllib.parse import parse_qs
 from xml.sax.saxutils import escape
 
 SOAP_ENV = "http://schemas.xmlsoap.org/soap/envelope/"
@@ -169,9 +170,10 @@ COMMANDS = {"Login": cmd_login, "GetNewOrderID": cmd_new_order_id,
 def xml_api(body):
     command = ""
     try:
-        if not body.startswith("xmldata=") or "&sign=" not in body:
+        form = parse_qs(body, keep_blank_values=True)  # 按表单解码，如 PHP 的 $_POST
+        if "xmldata" not in form or "sign" not in form:
             raise ApiError("请求格式错误：需要 xmldata 和 sign")
-        xml, sign = body[len("xmldata="):].rsplit("&sign=", 1)
+        xml, sign = form["xmldata"][0], form["sign"][0]
         try:
             root = ET.fromstring(xml.lstrip("\ufeff").encode("utf-8"))
         except ET.ParseError as e:

@@ -101,8 +101,14 @@ namespace ShopLib.Log
 			try
 			{
 				StreamWriter sw = new StreamWriter(GetLogFile(), true);
-				sw.WriteLine(GetAppLogTypeDescription(type) + ": [" + DateTime.Now.ToString() + "] " + message);
-				sw.Close();
+				try
+				{
+					sw.WriteLine(GetAppLogTypeDescription(type) + ": [" + DateTime.Now.ToString() + "] " + message);
+				}
+				finally
+				{
+					sw.Close();
+				}
 			}
 			catch
 			{ }
@@ -115,8 +121,14 @@ namespace ShopLib.Log
 				try
 				{
 					StreamWriter sw = new StreamWriter(GetLogFile(), true);
-					sw.WriteLine("--------------------------------------------------------------------------------------------------");
-					sw.Close();
+					try
+					{
+						sw.WriteLine("--------------------------------------------------------------------------------------------------");
+					}
+					finally
+					{
+						sw.Close();
+					}
 				}
 				catch
 				{ }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Web;
 using ZenvaDor.Protocol;
 using ShopLib.Util;
 
@@ -61,9 +62,9 @@ namespace ShopLib.Proxy
 					req.Proxy = proxy;
 				}
 
-				// 第一个参数:Xml内容
+				// 第一个参数:Xml内容（表单编码）
 				string xmlContent = _request.SerializeToXml();
-				string data = "xmldata=" + xmlContent;
+				string data = "xmldata=" + HttpUtility.UrlEncode(xmlContent);
 				// 第二个参数:签名
 				//xmlContent + token.salt 进行MD5
 				data = data + "&sign=" + Utils.MD5(xmlContent + _request.Token.Salt);

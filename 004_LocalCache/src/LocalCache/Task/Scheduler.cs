@@ -52,6 +52,8 @@ namespace ShopLib.Task
 			if (_mainThread != null && _mainThread.IsAlive)
 			{
 				_mainThread.Abort();
+				//等循环结束，免得它在清理之后又启动任务线程
+				_mainThread.Join();
 			}
 			_mainThread = null;
 
@@ -134,8 +136,8 @@ namespace ShopLib.Task
 				}
 				else
 				{
-					//检查是否执行超时
-					if (_taskExecSeconds > _taskTimeoutSeconds)
+					//检查是否执行超时（只对仍在执行的任务）
+					if (_taskExecSeconds > _taskTimeoutSeconds && _taskThread.IsAlive)
 					{
 						//超时则取消
 						if (_taskThread.IsAlive)

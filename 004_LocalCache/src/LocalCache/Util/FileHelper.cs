@@ -14,7 +14,7 @@ namespace ShopLib.Util
 		/// <param name="path">目录路径</param>
 		public static void EnsurePath(string path)
 		{
-			if (!Directory.Exists(path))
+			if (path != "" && !Directory.Exists(path))
 			{
 				Directory.CreateDirectory(path);
 			}

@@ -47,7 +47,9 @@ namespace ShopLib.Config
 
             doc.Load(configFile);
             XmlNode settingNode = doc.DocumentElement.SelectSingleNode("//appSettings");
-            XmlElement itemElem = (XmlElement)settingNode.SelectSingleNode("//add[@key=" + ToXPathLiteral(appKey) + "]");
+            if (settingNode == null)
+                settingNode = doc.DocumentElement.AppendChild(doc.CreateElement("appSettings"));
+            XmlElement itemElem = (XmlElement)settingNode.SelectSingleNode("add[@key=" + ToXPathLiteral(appKey) + "]");
             if (itemElem != null)
             {
                 itemElem.SetAttribute("value", appValue);
@@ -104,6 +106,9 @@ namespace ShopLib.Config
 
                 foreach (XmlNode _childNode in settingNode.ChildNodes)
                 {
+                    //只读取add项（跳过注释等）
+                    if (_childNode.Name != "add")
+                        continue;
                     _settings[_childNode.Attributes["key"].InnerText] = _childNode.Attributes["value"].InnerText;
                 }
 

@@ -20,10 +20,10 @@ namespace ShopReminder.Tests
 			target = Path.Combine(dir, "ShopReminder.exe");
 			File.WriteAllText(target, "#!/bin/sh\necho \"$*\" > \"$(dirname \"$0\")/started.log\"\n");
 			AppRun.Wait(AppRun.Start(dir, "chmod", "+x ShopReminder.exe"));
-			File.WriteAllText(Path.Combine(dir, "ver.xml"), server.Info(1, "ShopLib.dll=1.0.0", "ShopUI.dll=1.0.1"));
+			File.WriteAllText(Path.Combine(dir, "ver.xml"), server.Info(1, "ShopLib.dll=1.0.10", "ShopUI.dll=1.0.1"));
 			File.WriteAllText(Path.Combine(dir, "ShopLib.dll"), "old lib");
 			File.WriteAllText(Path.Combine(dir, "ShopUI.dll"), "ui");
-			server.Files["update.xml"] = server.Info(2, "ShopLib.dll=1.0.1", "ShopUI.dll=1.0.1", "readme.txt=1.0.0");
+			server.Files["update.xml"] = server.Info(2, "ShopLib.dll=1.1.0", "ShopUI.dll=1.0.1", "readme.txt=1.0.0"); // 版本按各段数值比较
 			server.Files["ShopLib.dll"] = "new lib";
 			server.Files["ShopUI.dll"] = "new ui";
 			server.Files["readme.txt"] = "readme";
@@ -49,7 +49,7 @@ namespace ShopReminder.Tests
 		[Fact]
 		public void FileNotNewerIsNotDownloaded()
 		{
-			server.Files["update.xml"] = server.Info(2, "ShopLib.dll=1.0.0", "ShopUI.dll=1.0.0");
+			server.Files["update.xml"] = server.Info(2, "ShopLib.dll=1.0.10", "ShopUI.dll=0.9.10");
 			Assert.Equal(0, Velrevio());
 			Assert.Equal(new[] { "update.xml" }, server.Asked);
 			Assert.False(Directory.Exists(Path.Combine(dir, "cache")));
@@ -71,6 +71,19 @@ namespace ShopReminder.Tests
 			Assert.False(File.Exists(Path.Combine(dir, "newver.xml")));
 			Assert.Equal("-noupdate", AppRun.ReadWhenThere(Path.Combine(dir, "started.log")));
 			Assert.Contains("update file:ShopLib.dll", Read("velrevio.log"));
+		}
+
+		/// <summary>更新出错（ver.xml 已不在）：UpdateForm 自行关闭，目标程序不被当作已更新而重启，newver.xml 留待下次</summary>
+		[Fact]
+		public void FailedApplyClosesWithoutRestartingTarget()
+		{
+			Assert.Equal(0, Velrevio());
+			File.Delete(Path.Combine(dir, "ver.xml"));
+			Assert.Equal(0, Velrevio());
+			Assert.Contains("exception:", Read("velrevio.log"));
+			Assert.True(File.Exists(Path.Combine(dir, "newver.xml")));
+			System.Threading.Thread.Sleep(2000);
+			Assert.False(File.Exists(Path.Combine(dir, "started.log")));
 		}
 	}
 }

@@ -46,9 +46,8 @@ namespace VelreVio
 					//系统更新
 					System.Diagnostics.Trace.WriteLine(DateTime.Now.ToString() +" start updating");
 					UpdateForm ufrm=new UpdateForm(verpath,newverpath,updateDir);
-					ufrm.ShowDialog();
-					//更新结束后重启目标进程
-					if(System.IO.File.Exists(path))
+					//更新成功后重启目标进程；失败时不启动，下次启动时重新更新
+					if(ufrm.ShowDialog()==DialogResult.OK && System.IO.File.Exists(path))
 					{
 						System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(path,"-noupdate");
 		                System.Diagnostics.Process.Start(startInfo);		
@@ -103,9 +102,8 @@ namespace VelreVio
 				foreach(UpdateInfo._ItemRow olddr in olditems)
 					if(olddr.File==row.File)
 					{
-						long verold=long.Parse(olddr.Ver.Replace(".",""));
-						long vernew=long.Parse(row.Ver.Replace(".",""));
-						if(verold < vernew) updateFile.Add(row.File,row.Url); 
+						//按版本号各段的数值比较
+						if(new Version(olddr.Ver) < new Version(row.Ver)) updateFile.Add(row.File,row.Url); 
 						hasadd=true;
 						break;
 					}

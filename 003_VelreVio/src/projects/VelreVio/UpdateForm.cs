@@ -23,6 +23,11 @@ namespace VelreVio
 		private string _ver="";
 		private string _newver="";
 		private string _updateDir="";
+		//更新线程的进度，由 timer1 在窗体线程中显示
+		private string _info="";
+		private int _value=0;
+		private DialogResult _result=DialogResult.None;
+		private System.Windows.Forms.Timer timer1;
 
 		public UpdateForm(string ver,string newver,string updateDir)
 		{
@@ -59,15 +64,15 @@ namespace VelreVio
 		{
 			try
 			{
-				lblInfo.Text="正在检测更新信息...";
-				pgb.Value=10;
+				_info="正在检测更新信息...";
+				_value=10;
 				System.Threading.Thread.Sleep(500);
 
 				UpdateInfo newInfo=new UpdateInfo();
 				newInfo.ReadXml(_newver,XmlReadMode.Auto);
 				UpdateInfo oldInfo=new UpdateInfo();				
 				oldInfo.ReadXml(_ver,XmlReadMode.Auto);
-				pgb.Value=20;
+				_value=20;
 				UpdateInfo.UpdateRow newrow=(UpdateInfo.UpdateRow)newInfo.Update.Rows[0];
 				UpdateInfo.UpdateRow oldrow=(UpdateInfo.UpdateRow)oldInfo.Update.Rows[0];
 				UpdateInfo._ItemRow[] olditems=oldrow.GetItemRows();
@@ -78,9 +83,8 @@ namespace VelreVio
 					foreach(UpdateInfo._ItemRow olddr in olditems)
 						if(olddr.File==row.File)
 						{
-							long verold=long.Parse(olddr.Ver.Replace(".",""));
-							long vernew=long.Parse(row.Ver.Replace(".",""));
-							if(verold < vernew) updateFile.Add(row.File,row.Url); 
+							//按版本号各段的数值比较
+							if(new Version(olddr.Ver) < new Version(row.Ver)) updateFile.Add(row.File,row.Url); 
 							hasadd=true;
 							break;
 						}
@@ -96,8 +100,8 @@ namespace VelreVio
 					if(!Directory.Exists(bak)) Directory.CreateDirectory(bak);
 					foreach(string filename in updateFile.Keys)
 					{
-						lblInfo.Text="正在更新文件 "+filename+"...";
-						pgb.Value+=max;
+						_info="正在更新文件 "+filename+"...";
+						_value+=max;
 						System.Diagnostics.Trace.WriteLine(DateTime.Now.ToString() +" update file:"+filename);
 						//备一份原文件
 						string p1=Path.Combine(_updateDir,filename);
@@ -109,23 +113,25 @@ namespace VelreVio
 					//备一份版本文件
 					File.Copy(_ver,Path.Combine(bak,Path.GetFileName(_ver)),true);
 				}
-				lblInfo.Text="正在更新版本信息...";
-				pgb.Value=85;
+				_info="正在更新版本信息...";
+				_value=85;
 				System.Threading.Thread.Sleep(300);
 				newInfo.WriteXml(_ver);
-				lblInfo.Text="正在清理更新缓存...";
-				pgb.Value=90;
+				_info="正在清理更新缓存...";
+				_value=90;
 				File.Delete(_newver);
 				foreach(string file in Directory.GetFiles(cache)) File.Delete(file);
 				Directory.Delete(cache,true);
-				pgb.Value=100;
+				_value=100;
 				_complete=true;
 				//更新成功返回结果
-				this.DialogResult=DialogResult.OK;
+				_result=DialogResult.OK;
 			}
 			catch(Exception e)
 			{
 				System.Diagnostics.Trace.WriteLine(DateTime.Now.ToString() +" exception:"+e.Message);
+				//更新失败，关闭窗口
+				_result=DialogResult.Abort;
 			}
 		}
 		#region Windows Form Designer generated code
@@ -135,8 +141,10 @@ namespace VelreVio
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.components = new System.ComponentModel.Container();
 			this.pgb = new System.Windows.Forms.ProgressBar();
 			this.lblInfo = new System.Windows.Forms.Label();
+			this.timer1 = new System.Windows.Forms.Timer(this.components);
 			this.SuspendLayout();
 			// 
 			// pgb
@@ -152,6 +160,12 @@ namespace VelreVio
 			this.lblInfo.Name = "lblInfo";
 			this.lblInfo.Size = new System.Drawing.Size(356, 24);
 			this.lblInfo.TabIndex = 1;
+			// 
+			// timer1
+			// 
+			this.timer1.Enabled = true;
+			this.timer1.Interval = 50;
+			this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
 			// 
 			// UpdateForm
 			// 
@@ -170,6 +184,17 @@ namespace VelreVio
 
 		}
 		#endregion
+
+		private void timer1_Tick(object sender, System.EventArgs e)
+		{
+			lblInfo.Text=_info;
+			pgb.Value=_value;
+			if(_result!=DialogResult.None)
+			{
+				timer1.Enabled=false;
+				this.DialogResult=_result;
+			}
+		}
 
 		private void UpdateForm_Closed(object sender, System.EventArgs e)
 		{

@@ -859,6 +859,7 @@ namespace ShopUI
 				{
 					this.OkTask();
 				}
+				prog.Dispose();
 			}
 			else
 			{

@@ -283,7 +283,8 @@ namespace ShopUI
 			for(int i = 0; i<indexs.Length; i++)
 			{
 				idx = indexs[i];
-				if(idx > 0)
+				//上面的项都已选中且到顶时不动，选中的一组保持原序
+				if(idx > i)
 				{
 					object curItem = lstCur.Items[idx];
 					lstCur.Items.Remove(curItem); 
@@ -304,7 +305,8 @@ namespace ShopUI
 			{
 				idx = indexs[i];
 
-				if( idx < lstCur.Items.Count-1 )
+				//下面的项都已选中且到底时不动，选中的一组保持原序
+				if( idx < lstCur.Items.Count - indexs.Length + i )
 				{
 					object curItem = lstCur.Items[idx];
 					lstCur.Items.Remove(curItem);

@@ -75,6 +75,7 @@ class D {
 					DataGrid g = F<DataGrid>(f, n); DataTable t = (DataTable)g.DataSource;
 					o.Add(g.CaptionText + ""|"" + string.Join("","", t.Rows.Cast<DataRow>().Select(r => r[t.Columns.Contains(""message"") ? ""message"" : ""question""])));
 				}
+				C(f, ""cmiReply_Click"");
 				return true; });
 		} else if (a[0] == ""set"") {
 			SettingForm f = new SettingForm();
@@ -111,6 +112,9 @@ class D {
 		}
 
 		static string Add(string key, object value) { return "<add key=\"" + key + "\" value=\"" + value + "\" />"; }
+
+		/// <summary>管理员帐户（密码为 md5）</summary>
+		static readonly string Admin = Add("ServerAdminUser", "admin") + Add("ServerAdminPassword", "21232f297a57a5a743894a0e4a801fc3");
 
 		string Api(ShopApi api)
 		{
@@ -153,22 +157,26 @@ class D {
 				Run("main 20250310 cmbOrderState=1 cmbPayState=0"));
 		}
 
-		/// <summary>同步：当天的每个订单重新取自 API，文件改写；前后通知（监视停、启）</summary>
+		/// <summary>同步：当天的每个订单重新取自 API，文件改写；前后通知（监视停、启）；
+		/// API 不回答时取不到的订单保留在文件里</summary>
 		[Fact]
 		public void MainFormSyncRefetchesTheDaysOrders()
 		{
 			using (ShopApi api = new ShopApi())
 			{
-				string file = Stale("20250310");
+				string file = Stale("20250310"), config = Api(api);
 				ShipSecondOrder(api);
-				string[] output = Run("main 20250310 sync", Api(api));
+				string[] output = Run("main 20250310 sync", config);
 				Assert.Equal(new[] { "before", "after", "2025年03月10日  (订单数：2    订单总金额：414.50)" }, output.Skip(2));
+				Assert.Equal(new[] { "2026121009150:未处理:G1001,G2002", "2026121010320:已发货:B3003,B3004" }, Saved(file));
+				api.Stop();
+				Assert.Equal(new[] { "before", "after", "2025年03月10日  (订单数：2    订单总金额：414.50)" }, Run("main 20250310 sync", config).Skip(2));
 				Assert.Equal(new[] { "2026121009150:未处理:G1001,G2002", "2026121010320:已发货:B3003,B3004" }, Saved(file));
 			}
 		}
 
 		/// <summary>订单详情：首、前、后、末；“处理订单”取得会话 ID 后在浏览器中经 redirect.php 打开该订单的管理页；
-		/// “获取订单最新信息”显示新状态并经订单索引更新其日订单文件</summary>
+		/// “获取订单最新信息”只留下该订单（1/1）显示新状态，并经订单索引更新其日订单文件；管理员密码不进浏览器地址</summary>
 		[Fact]
 		public void OrderFormNavigatesAndRefreshesOrderIntoItsDayFile()
 		{
@@ -177,23 +185,30 @@ class D {
 				string file = Stale("20250310");
 				Write("orderIndex.dat", "2026121010320=20250310\r\n");
 				ShipSecondOrder(api);
-				string[] output = Run("order 20250310 btnLast btnPrev btnNext btnFirst btnNext btnAdminOrder btnGetNewInfo", Api(api));
+				string[] output = Run("order 20250310 btnLast btnPrev btnNext btnFirst btnNext btnAdminOrder btnGetNewInfo", Api(api) + Admin);
 				Assert.Equal(new[] { "2/2", "1/2", "2/2", "1/2", "2/2", "2/2" }, output.Take(6).Select(l => l.Split(' ')[0]));
 				Assert.Matches("^http://127.0.0.1:" + api.Port + "/api/redirect.php\\?token=[0-9a-f]{32}&url=http%3a%2f%2f127.0.0.1%3a" + api.Port
-					+ "%2fapi%2f..%2fshopadmin%2fadmin_order.php%3fid%3d2026121010320&uid=&pwd=&loginas=0$", AppRun.ReadWhenThere(Path.Combine(dir, "browser.log")));
+					+ "%2fapi%2f..%2fshopadmin%2fadmin_order.php%3fid%3d2026121010320&uid=admin&loginas=0$", AppRun.ReadWhenThere(Path.Combine(dir, "browser.log")));
+				Assert.StartsWith("1/1 ", output[6]);
 				Assert.EndsWith("订单状态：已发货 [已付款]", output[6]);
 				Assert.Equal(new[] { "2026121009150:旧:old", "2026121010320:已发货:B3003,B3004" }, Saved(file));
 			}
 		}
 
-		/// <summary>留言记录：跳到新留言（店铺留言）所在的月，三个列表显示该月的订单留言、店铺留言、商品评论</summary>
+		/// <summary>留言记录：跳到新留言（店铺留言）所在的月，三个列表显示该月的订单留言、店铺留言、商品评论；
+		/// 回复在浏览器中经 redirect.php 打开店铺留言的管理页，管理员密码不进地址</summary>
 		[Fact]
 		public void MessageFormShowsTheMonthsThreeLists()
 		{
 			Write("202503/orderMessage.dat", "<orderMessages><orderMessage><message>m1</message></orderMessage></orderMessages>");
-			Write("202503/shopBbs.dat", "<shopBbsList><shopBbs><question>q1</question></shopBbs><shopBbs><question>q2</question></shopBbs></shopBbsList>");
+			Write("202503/shopBbs.dat", "<shopBbsList><shopBbs><id>7</id><question>q1</question></shopBbs><shopBbs><id>8</id><question>q2</question></shopBbs></shopBbsList>");
 			Write("202503/goodsComment.dat", "<goodsComments><goodsComment><question>c1</question></goodsComment></goodsComments>");
-			Assert.Equal(new[] { "2025年3月 1", "2025年03月|m1", "2025年03月|q1,q2", "2025年03月|c1" }, Run("msg 202503"));
+			using (ShopApi api = new ShopApi())
+			{
+				Assert.Equal(new[] { "2025年3月 1", "2025年03月|m1", "2025年03月|q1,q2", "2025年03月|c1" }, Run("msg 202503", Api(api) + Admin));
+				Assert.Matches("^http://127.0.0.1:" + api.Port + "/api/redirect.php\\?token=[0-9a-f]{32}&url=http%3a%2f%2f127.0.0.1%3a" + api.Port
+					+ "%2fapi%2f..%2fshopadmin%2fadmin_bbs.php%3fid%3d7&uid=admin&loginas=0$", AppRun.ReadWhenThere(Path.Combine(dir, "browser.log")));
+			}
 		}
 
 		/// <summary>通知设置：读出 .config 中的间隔（2 分，appSettings 里有注释）；间隔 0 被拒；新间隔、超时（及单位）与无声音存入 .config</summary>

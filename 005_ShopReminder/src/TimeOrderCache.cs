@@ -38,7 +38,7 @@ namespace ShopReminder.Components
 		{
 			get
 			{
-				if(_cacheDay == DateTime.MinValue || DateTime.Now.Day != _cacheDay.Day){
+				if(_cacheDay == DateTime.MinValue || DateTime.Now.Date != _cacheDay.Date){
 					_cacheDay = DateTime.Now;
 					LoadOrders();
 				}

@@ -122,7 +122,7 @@ namespace ShopReminder
 
 			//最优：得到所有文件夹名字之后在内存里筛选，这样比较快
 			ArrayList monthList = new ArrayList();
-			Regex dateYearMonth = new Regex(@"\d{6}");
+			Regex dateYearMonth = new Regex(@"^\d{6}$");
 			foreach (string dir in Directory.GetDirectories(SysConfig.OrderDataPath))
 			{
 				string tmp = Path.GetFileNameWithoutExtension(dir);
@@ -157,7 +157,7 @@ namespace ShopReminder
 			FileHelper.EnsurePath(tmpMonthPath);
 
 			ArrayList dayList = new ArrayList();
-			Regex dateYearMonth = new Regex(@"\d{8}");
+			Regex dateYearMonth = new Regex(@"^\d{8}$");
 			foreach (string file in Directory.GetFiles(tmpMonthPath, "*.dat"))
 			{
 				string tmp = Path.GetFileNameWithoutExtension(file);
@@ -191,6 +191,7 @@ namespace ShopReminder
 			OrderForm form = new OrderForm(o, false);
 			form.Text = Context.Current.GetResString("OrderPrefix") + currOrder.orderid.ToString();
 			form.ShowDialog(this);
+			form.Dispose();
 			if (form.OrderChanged)
 			{
 				LoadOrdersProgress(_curShowDate);
@@ -225,6 +226,7 @@ namespace ShopReminder
 			{
 				ProgressForm pf = new ProgressForm(Context.Current.GetResString("LoadingData"), op);
 				dataLoadedNormally = DialogResult.OK == pf.ShowDialog();
+				pf.Dispose();
 			}
 			else
 			{
@@ -310,6 +312,12 @@ namespace ShopReminder
 						catch	{}
 					}
 				}	
+				pf.Dispose();
+				//同步中读写订单文件出错时提示
+				if (op.ErrorMessage != "")
+				{
+					MessageBox.Show(op.ErrorMessage);
+				}
 			}
 			catch (Exception ex)
 			{
@@ -790,6 +798,7 @@ namespace ShopReminder
 				SysConfig.SaveDataConfig(ccf.ConfigData);
 				this.SetDataGridStyle(ccf.ConfigData);
 			}
+			ccf.Dispose();
 		}
 		#endregion
 	}

@@ -33,6 +33,10 @@ namespace ShopReminder.Components
 		private int _dataFailCount = 0;
 		private TaskStateType _taskState = TaskStateType.Unstarted;
 
+		//Start、Stop 与定时任务之间的同步；定时任务执行中时 Stop 不释放代理，由任务结束时释放
+		private readonly object _syncRoot = new object();
+		private bool _taskRunning = false;
+
 		/// <summary>
 		/// 构造函数
 		/// </summary>
@@ -62,35 +66,59 @@ namespace ShopReminder.Components
 
 		public void Start()
 		{
-			if (!_isRunning)
+			lock (_syncRoot)
 			{
-				Context.Current.AppLog.WriteDebug("Monitor:Start");
-				_isRunning = true;
-				_taskState = TaskStateType.Started;
-				_monitorTimer = new Timer(new TimerCallback(this.MonitorTask),null,0,MonitorInterval);
+				if (!_isRunning)
+				{
+					Context.Current.AppLog.WriteDebug("Monitor:Start");
+					_isRunning = true;
+					_taskState = TaskStateType.Started;
+					_monitorTimer = new Timer(new TimerCallback(this.MonitorTask),null,0,MonitorInterval);
+				}
 			}
 		}
 		public void Stop()
 		{
 			Context.Current.AppLog.WriteDebug("Monitor:Stop");
-			if (_monitorTimer != null)
+			lock (_syncRoot)
 			{
-				_monitorTimer.Dispose();
-				_monitorTimer = null;
-			}
-			if (_checkProxy != null)
-			{
-				_checkProxy.Dispose();
-				_checkProxy = null;
-			}
-			if (_dataProxy != null)
-			{
-				_dataProxy.Dispose();
-				_dataProxy = null;
-			}
-			_taskState = TaskStateType.Stopped;
+				if (_monitorTimer != null)
+				{
+					_monitorTimer.Dispose();
+					_monitorTimer = null;
+				}
+				if (!_taskRunning)
+				{
+					if (_checkProxy != null)
+					{
+						_checkProxy.Dispose();
+						_checkProxy = null;
+					}
+					if (_dataProxy != null)
+					{
+						_dataProxy.Dispose();
+						_dataProxy = null;
+					}
+				}
+				_taskState = TaskStateType.Stopped;
 
-			_isRunning = false;
+				_isRunning = false;
+			}
+		}
+
+		/// <summary>
+		/// 定时任务结束；执行中被停止时，在这里释放代理
+		/// </summary>
+		private void EndMonitorTask()
+		{
+			lock (_syncRoot)
+			{
+				_taskRunning = false;
+				if (!_isRunning)
+				{
+					Stop();
+				}
+			}
 		}
 
 		private void StartCheckTask()
@@ -259,7 +287,9 @@ namespace ShopReminder.Components
 								}
 								if (_waitingOrderList.Count > 0)
 								{
+									//未取到的订单只再取一次，免得一直重取
 									_statControl.Push(_waitingOrderList);
+									_waitingOrderList.Clear();
 									StartDataTask();
 								}
 								else
@@ -310,9 +340,18 @@ namespace ShopReminder.Components
 			System.Threading.Thread.CurrentThread.CurrentCulture = Context.Current.Culture;
 			System.Threading.Thread.CurrentThread.CurrentUICulture = Context.Current.Culture;
 
-			if (_monitorTimer != null)
+			lock (_syncRoot)
 			{
-				_monitorTimer.Change(Timeout.Infinite,Timeout.Infinite);
+				//已停止或上一次任务还在执行时不执行
+				if (!_isRunning || _taskRunning)
+				{
+					return;
+				}
+				_taskRunning = true;
+				if (_monitorTimer != null)
+				{
+					_monitorTimer.Change(Timeout.Infinite,Timeout.Infinite);
+				}
 			}
 
 			Context.Current.AppLog.DelayWriteDebug("Monitor:Running",SysConfig.DelayLogSeconds,true);
@@ -341,10 +380,16 @@ namespace ShopReminder.Components
 
 				if (!loginSuccess)
 				{
-					if (_monitorTimer != null)
+					//重试时再次验证登录
+					_lastValidateLoginTime = DateTime.MinValue;
+					lock (_syncRoot)
 					{
-						_monitorTimer.Change(SysConfig.TryAgainSeconds*1000,SysConfig.TryAgainSeconds*1000);
+						if (_monitorTimer != null)
+						{
+							_monitorTimer.Change(SysConfig.TryAgainSeconds*1000,SysConfig.TryAgainSeconds*1000);
+						}
 					}
+					EndMonitorTask();
 					return;
 				}
 			}
@@ -372,10 +417,14 @@ namespace ShopReminder.Components
 			}
 			finally
 			{
-				if (_monitorTimer != null)
+				lock (_syncRoot)
 				{
-					_monitorTimer.Change(MonitorInterval,MonitorInterval);
+					if (_monitorTimer != null)
+					{
+						_monitorTimer.Change(MonitorInterval,MonitorInterval);
+					}
 				}
+				EndMonitorTask();
 			}
 			
 		}

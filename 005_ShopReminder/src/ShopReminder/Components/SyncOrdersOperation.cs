@@ -99,7 +99,7 @@ namespace ShopReminder.Components
 					FileHelper.EnsurePath(dir);
                     
 					ArrayList fileList = new ArrayList();
-					Regex reg = new Regex(@"\d{8}");
+					Regex reg = new Regex(@"^\d{8}$");
 					foreach (string file in Directory.GetFiles(dir,"*.dat"))
 					{
 						string fileName = Path.GetFileNameWithoutExtension(file);
@@ -124,12 +124,14 @@ namespace ShopReminder.Components
 							{
 								int orderIncreament = incement/orders.order.Rows.Count;
 								OrderControl innerControl = new OrderControl();
+								//先放入本地的订单，取不到最新信息的订单保留原样
+								innerControl.Push(orders);
 								foreach (orders.orderRow row in orders.order.Rows)
 								{
 									ReceiveOperationProgress(progress);
 									progress = progress + orderIncreament;
 									proxy.GetOrder(SysConfig.ShopID,row.orderid,false,0,0);
-									if (proxy.Orders.order.Rows.Count > 0)
+									if (proxy.Orders != null && proxy.Orders.order.Rows.Count > 0)
 									{
 										innerControl.Push(proxy.Orders);
 									}
@@ -146,6 +148,7 @@ namespace ShopReminder.Components
 						}
 						catch (Exception ex)
 						{
+							_errorMessage = ex.Message;
 							Context.Current.AppLog.WriteException(ex);
 						}
 					}
@@ -168,6 +171,8 @@ namespace ShopReminder.Components
 								increament = 80/orders.order.Rows.Count;
 							}
 							OrderControl innerControl = new OrderControl();
+							//先放入本地的订单，取不到最新信息的订单保留原样
+							innerControl.Push(orders);
 							foreach (orders.orderRow row in orders.order.Rows)
 							{
 								ReceiveOperationProgress(progress);
@@ -175,7 +180,7 @@ namespace ShopReminder.Components
 								try
 								{
 									proxy.GetOrder(SysConfig.ShopID,row.orderid,false,0,0);
-									if (proxy.Orders.order.Rows.Count > 0)
+									if (proxy.Orders != null && proxy.Orders.order.Rows.Count > 0)
 									{
 										innerControl.Push(proxy.Orders);
 									}
@@ -191,6 +196,7 @@ namespace ShopReminder.Components
 						}
 						catch (Exception ex)
 						{
+							_errorMessage = ex.Message;
 							Context.Current.AppLog.WriteException(ex);
 						}
 					}

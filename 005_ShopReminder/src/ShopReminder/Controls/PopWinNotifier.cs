@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using ShopReminder.Components;
 
 namespace ShopReminder.Controls
 {
@@ -71,10 +72,10 @@ namespace ShopReminder.Controls
 		/// </summary>
 		/// <param name="title">标题</param>
 		/// <param name="content">内容</param>
-		/// <param name="stay">是否一直显示(直到被隐藏)</param>
+		/// <param name="stay">是否一直显示(直到被隐藏)，否则显示设定的提示时间</param>
 		public void Show(string title, string content, bool stay)
 		{
-			this.Show(title, content, 0, 0, stay, 0);
+			this.Show(title, content, 0, 0, stay, SysConfig.ShowMessageTipSeconds * 1000);
 		}
 
 		/// <summary>

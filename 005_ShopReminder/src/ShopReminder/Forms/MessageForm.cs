@@ -198,7 +198,7 @@ namespace ShopReminder
 			//利用Regex检索以年月命名的订单数据目录
 			FileHelper.EnsurePath(SysConfig.OrderDataPath);
 			ArrayList dateList=new ArrayList();
-			Regex reg=new Regex(@"\d{6}");
+			Regex reg=new Regex(@"^\d{6}$");
 			foreach(string dir in Directory.GetDirectories(SysConfig.OrderDataPath))
 			{
 				string dirName=Path.GetFileNameWithoutExtension(dir);
@@ -274,6 +274,7 @@ namespace ShopReminder
 				//加载完毕后，复位新数据链接变量
 				_newMessageMonth="";
 			}
+			frm.Dispose();
 
 		}
 
@@ -344,8 +345,8 @@ namespace ShopReminder
 							//格式化地址并转换
 							to+=HttpUtility.UrlEncode(Utils.FormalUrl(tt));
 
-							//添加自动登录参数
-							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&pwd="+SysConfig.ServerAdminPassword+"&loginas="+SysConfig.ServerAdminLoginAs;
+							//添加自动登录参数（登录由会话ID完成，密码不放进浏览器地址）
+							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
 
 							//规范化链接地址
 							to=Utils.FormalUrl(to);
@@ -387,8 +388,8 @@ namespace ShopReminder
 							tt=SysConfig.AdminShopBbsUrl+"?id="+sbr.id.ToString();
 							to+=HttpUtility.UrlEncode(Utils.FormalUrl(tt));
 
-							//添加自动登录参数
-							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&pwd="+SysConfig.ServerAdminPassword+"&loginas="+SysConfig.ServerAdminLoginAs;
+							//添加自动登录参数（登录由会话ID完成，密码不放进浏览器地址）
+							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
 
 							//规范化链接地址
 							to=Utils.FormalUrl(to);
@@ -430,8 +431,8 @@ namespace ShopReminder
 							tt=SysConfig.AdminGoodsCommentUrl+"?id="+gcr.id.ToString();
 							to+=HttpUtility.UrlEncode(Utils.FormalUrl(tt));
 
-							//添加自动登录参数
-							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&pwd="+SysConfig.ServerAdminPassword+"&loginas="+SysConfig.ServerAdminLoginAs;
+							//添加自动登录参数（登录由会话ID完成，密码不放进浏览器地址）
+							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
 
 							//规范化链接地址
 							to=Utils.FormalUrl(to);
@@ -450,6 +451,7 @@ namespace ShopReminder
 					MessageBox.Show(Context.Current.GetResString("MessageForm.SelectMessageFirst"));
 				}
 			}
+			if(frm!=null) frm.Dispose();
 		}
 
 		#region Windows Form Designer generated code

@@ -1331,9 +1331,9 @@ namespace ShopReminder
 					}
 					shopUrl += HttpUtility.UrlEncode(Utils.FormalUrl(url));
 					
+					//登录由会话ID完成，密码不放进浏览器地址
 					shopUrl += 
 						"&uid=" + HttpUtility.UrlEncode(SysConfig.ServerAdminUser)
-						+ "&pwd=" + HttpUtility.UrlEncode(SysConfig.ServerAdminPassword)
 						+ "&loginas=" + SysConfig.ServerAdminLoginAs.ToString();
 					shopUrl = Utils.FormalUrl(shopUrl);
 
@@ -1344,6 +1344,7 @@ namespace ShopReminder
 					MessageBox.Show(op.ErrorMessage);
 				}
 			}
+			pf.Dispose();
 		}
 
 		private void OrderForm_Load(object sender, System.EventArgs e)
@@ -1369,6 +1370,7 @@ namespace ShopReminder
 
 						this._orderControl.Clear();
 						this._orderControl.Push(op.OrderInfo);
+						this._curIndex = 0;
 
 						this.BindOrder();
 
@@ -1407,6 +1409,7 @@ namespace ShopReminder
 						MessageBox.Show(op.ErrorMessage);
 					}
 				}
+				pf.Dispose();
 			}
 		}
 	}

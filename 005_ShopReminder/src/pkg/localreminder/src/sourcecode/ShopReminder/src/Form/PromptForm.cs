@@ -545,6 +545,7 @@ namespace ShopReminder
 				{
 					string info = Context.Current.GetResString("PromptForm.Checked") + _newOrderCheckedCount.ToString() + Context.Current.GetResString("PromptForm.NewOrders");
 					popWin.ContentClick -= new EventHandler(popWin_ContentClick);
+					popWin.VisibleChanged -= new EventHandler(popWin_VisibleChanged);
 					popWin.VisibleChanged += new EventHandler(popWin_VisibleChanged);
 					popWin.Show("", info, true);
 
@@ -637,8 +638,9 @@ namespace ShopReminder
 			//Mono下退出时仍显示的托盘图标在回收时会出错，先隐藏
 			this.notifyIcon1.Visible = false;
 			monitor.Stop();
-			this.mainForm.Close();
-			this.msgForm.Close();
+			//启动计时器触发前退出时两个窗体还没有创建
+			if (this.mainForm != null) this.mainForm.Close();
+			if (this.msgForm != null) this.msgForm.Close();
 		}
 
 		private void cmiModifyConfig_Click(object sender, System.EventArgs e)
@@ -649,6 +651,7 @@ namespace ShopReminder
 				SysConfig.SetLoginConfigData(frm.Config);
 				MessageBox.Show(Context.Current.GetResString("UpdateSystemConfigOK"));
 			}
+			frm.Dispose();
 		}
 
 		private void monitor_MonitorStatusChanged(MonitorStatusType status)
@@ -679,12 +682,14 @@ namespace ShopReminder
 			{
 				MessageBox.Show(Context.Current.GetResString("UpdateNotifyConfigOK"));
 			}
+			frm.Dispose();
 		}
 
 		private void cmiAbout_Click(object sender, System.EventArgs e)
 		{
 			AboutForm frm = new AboutForm();
 			frm.ShowDialog();
+			frm.Dispose();
 		}
 
 		private void cmiMessage_Click(object sender, System.EventArgs e)
@@ -717,7 +722,8 @@ namespace ShopReminder
 					string tempUrl = SysConfig.AdminOrderMessageUrl + "?id=" + info.id;
 					url += HttpUtility.UrlEncode(Utils.FormalUrl(tempUrl));
 
-					url += "&uid=" + HttpUtility.UrlEncode(SysConfig.ServerAdminUser) + "&pwd=" + SysConfig.ServerAdminPassword + "&loginas=" + SysConfig.ServerAdminLoginAs;
+					//登录由会话ID完成，密码不放进浏览器地址
+					url += "&uid=" + HttpUtility.UrlEncode(SysConfig.ServerAdminUser) + "&loginas=" + SysConfig.ServerAdminLoginAs;
 					url = Utils.FormalUrl(url);
 					Utils.GoUrl(url);
 				}
@@ -726,6 +732,7 @@ namespace ShopReminder
 					MessageBox.Show(op.ErrorMessage);
 				}
 			}
+			frm.Dispose();
 		}
 
 		private void pwShopBbs_ContentClick(object sender, EventArgs e)
@@ -752,7 +759,8 @@ namespace ShopReminder
 					string tempUrl = SysConfig.AdminShopBbsUrl + "?id=" + info.id;
 					url += HttpUtility.UrlEncode(Utils.FormalUrl(tempUrl));
 
-					url += "&uid=" + HttpUtility.UrlEncode(SysConfig.ServerAdminUser) + "&pwd=" + SysConfig.ServerAdminPassword + "&loginas=" + SysConfig.ServerAdminLoginAs;
+					//登录由会话ID完成，密码不放进浏览器地址
+					url += "&uid=" + HttpUtility.UrlEncode(SysConfig.ServerAdminUser) + "&loginas=" + SysConfig.ServerAdminLoginAs;
 					url = Utils.FormalUrl(url);
 					Utils.GoUrl(url);
 				}
@@ -761,6 +769,7 @@ namespace ShopReminder
 					MessageBox.Show(op.ErrorMessage);
 				}
 			}
+			frm.Dispose();
 		}
 
 		private void pwGoodsComment_ContentClick(object sender, EventArgs e)
@@ -787,7 +796,8 @@ namespace ShopReminder
 					string tempUrl = SysConfig.AdminGoodsCommentUrl + "?id=" + info.id;
 					url += HttpUtility.UrlEncode(Utils.FormalUrl(tempUrl));
 
-					url += "&uid=" + HttpUtility.UrlEncode(SysConfig.ServerAdminUser) + "&pwd=" + SysConfig.ServerAdminPassword + "&loginas=" + SysConfig.ServerAdminLoginAs;
+					//登录由会话ID完成，密码不放进浏览器地址
+					url += "&uid=" + HttpUtility.UrlEncode(SysConfig.ServerAdminUser) + "&loginas=" + SysConfig.ServerAdminLoginAs;
 					url = Utils.FormalUrl(url);
 					Utils.GoUrl(url);
 				}
@@ -796,6 +806,7 @@ namespace ShopReminder
 					MessageBox.Show(op.ErrorMessage);
 				}
 			}
+			frm.Dispose();
 		}
 
 		private void pw_VisibleChanged(object sender, EventArgs e)

@@ -170,7 +170,7 @@ COMMANDS = {"Login": cmd_login, "GetNewOrderID": cmd_new_order_id,
 def xml_api(body):
     command = ""
     try:
-        form = parse_qs(body, keep_blank_values=True)  # 按表单解码，如 PHP 的 $_POST
+        form = parse_qs(body, keep_blank_values=True)  # decoded as a form, like PHP's $_POST
         if "xmldata" not in form or "sign" not in form:
             raise ApiError("请求格式错误：需要 xmldata 和 sign")
         xml, sign = form["xmldata"][0], form["sign"][0]

@@ -191,11 +191,11 @@ namespace ShopReminder
 			OrderForm form = new OrderForm(o, false);
 			form.Text = Context.Current.GetResString("OrderPrefix") + currOrder.orderid.ToString();
 			form.ShowDialog(this);
-			form.Dispose();
 			if (form.OrderChanged)
 			{
 				LoadOrdersProgress(_curShowDate);
 			}
+			form.Dispose();
 		}
 
 		private void LoadOrdersProgress(string date)

@@ -8,7 +8,7 @@ using Xunit;
 namespace ShopReminder.Tests
 {
 	/// <summary>
-	/// 订单组件（005）。LoadOrdersOperation 与 OrderIndexControl 经 SysConfig 在程序旁的 Data/ 里读写，
+	/// 订单组件。LoadOrdersOperation 与 OrderIndexControl 经 SysConfig 在程序旁的 Data/ 里读写，
 	/// 所以由临时目录里的小驱动程序（mcs 编译，引用 ShopReminder.exe）像程序自己那样运行
 	/// </summary>
 	public class OrderComponentTests : IDisposable

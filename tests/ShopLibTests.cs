@@ -10,7 +10,7 @@ using Xunit;
 namespace ShopReminder.Tests
 {
 	/// <summary>
-	/// ShopLib（004）对网店 API 的检查；串行，因为别的测试会切换 Context 的语言
+	/// ShopLib对网店 API 的检查；串行，因为别的测试会切换 Context 的语言
 	/// </summary>
 	[Collection("Desktop")]
 	public class ShopLibTests

@@ -16,7 +16,7 @@ using Xunit;
 namespace ShopReminder.Tests
 {
 	/// <summary>
-	/// 共用窗体（006）：在测试线程上显示，由 UI 按步骤操作
+	/// 共用窗体：在测试线程上显示，由 UI 按步骤操作
 	/// </summary>
 	[Collection("Desktop")]
 	public class ShopUITests : IClassFixture<ShopApi>, IDisposable

@@ -11,7 +11,7 @@ using Xunit;
 namespace ShopReminder.Tests
 {
 	/// <summary>
-	/// 像用户一样启动 ShopReminder.exe（工作 1、4、6）：程序和它的文件在临时目录，API 为替身
+	/// 像用户一样启动 ShopReminder.exe：程序和它的文件在临时目录，API 为替身
 	/// </summary>
 	[Collection("Desktop")]
 	public class StartTests : IClassFixture<ShopApi>, IDisposable

@@ -8,7 +8,7 @@ using Xunit;
 namespace ShopReminder.Tests
 {
 	/// <summary>
-	/// 托盘程序的窗体（工作 7、8、10、11、12、14）。它们经 SysConfig 读写程序旁的 Data/、.config 和 Log/，
+	/// 托盘程序的窗体。它们经 SysConfig 读写程序旁的 Data/、.config 和 Log/，
 	/// 所以由临时目录里的驱动程序（mcs 编译，引用 ShopReminder.exe）显示并操作，结果写到 out.txt
 	/// </summary>
 	[Collection("Desktop")]

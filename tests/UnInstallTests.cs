@@ -7,7 +7,7 @@ using Xunit;
 namespace ShopReminder.Tests
 {
 	/// <summary>
-	/// 卸载程序（工作 18）：确认框在测试的 DISPLAY 上，由 xdotool 点按钮回答
+	/// 卸载程序：确认框在测试的 DISPLAY 上，由 xdotool 点按钮回答
 	/// </summary>
 	[Collection("Desktop")]
 	public class UnInstallTests : IDisposable

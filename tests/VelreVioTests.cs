@@ -5,7 +5,7 @@ using Xunit;
 namespace ShopReminder.Tests
 {
 	/// <summary>
-	/// 更新程序（工作 16、17）：VelreVio.exe 与目标程序同在一个临时目录，更新信息由本机服务器给出
+	/// 更新程序：VelreVio.exe 与目标程序同在一个临时目录，更新信息由本机服务器给出
 	/// </summary>
 	[Collection("Desktop")]
 	public class VelreVioTests : IDisposable

@@ -15,8 +15,7 @@ namespace uninst
             {
                 try
                 {
-                    string apppath = "";
-                    apppath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                    string apppath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     string DataPath = Path.Combine(apppath, "Data");
                     if (Directory.Exists(DataPath))
                     {
@@ -56,9 +55,8 @@ namespace uninst
                 }
                 catch
                 { }
-                string currentPath = Environment.SystemDirectory;
                 ProcessStartInfo p = new ProcessStartInfo();
-                p.FileName = currentPath + "\\msiexec.exe";
+                p.FileName = Environment.SystemDirectory + "\\msiexec.exe";
                 p.Arguments = "/uninstall  {A5D3CEFF-DFCC-4EA4-B2F0-22E8997F64A7}  /qb";
                 Process.Start(p);
             }

@@ -36,7 +36,7 @@ namespace SoapProxy
 		public ShopApi(string url, ServiceToken token)
 		{
 			this.Url = url;
-			_token = token == null ? new EmptyServiceToke() : token;
+			_token = token == null ? new EmptyServiceToken() : token;
 		}
 
 		/// <summary>

@@ -90,7 +90,7 @@ namespace VelreVio
 			
 		}
 
-		private static void DownloadUpdateInfo(UpdateInfo newInfo,UpdateInfo oldInfo,string newver,string updateDir)
+		private static void DownloadUpdateInfo(UpdateInfo newInfo,UpdateInfo oldInfo,string newverpath,string updateDir)
 		{
 			UpdateInfo.UpdateRow newrow=(UpdateInfo.UpdateRow)newInfo.Update.Rows[0];
 			UpdateInfo.UpdateRow oldrow=(UpdateInfo.UpdateRow)oldInfo.Update.Rows[0];
@@ -98,16 +98,16 @@ namespace VelreVio
 			Hashtable updateFile=new Hashtable();
 			foreach(UpdateInfo._ItemRow row in newrow.GetItemRows())
 			{
-				bool hasadd=false;
+				bool found=false;
 				foreach(UpdateInfo._ItemRow olddr in olditems)
 					if(olddr.File==row.File)
 					{
 						//按版本号各段的数值比较
 						if(new Version(olddr.Ver) < new Version(row.Ver)) updateFile.Add(row.File,row.Url); 
-						hasadd=true;
+						found=true;
 						break;
 					}
-				if(!hasadd) updateFile.Add(row.File,row.Url); 
+				if(!found) updateFile.Add(row.File,row.Url); 
 			}
 			if(updateFile.Count>0)
 			{
@@ -119,7 +119,7 @@ namespace VelreVio
 					Util.DownloadFile(updateFile[filename].ToString(),Path.Combine(cache,filename));
 					System.Threading.Thread.Sleep(500);
 				}
-				newInfo.WriteXml(newver,XmlWriteMode.IgnoreSchema);
+				newInfo.WriteXml(newverpath,XmlWriteMode.IgnoreSchema);
 
 				 
 			}

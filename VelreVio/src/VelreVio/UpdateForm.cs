@@ -19,9 +19,9 @@ namespace VelreVio
 		private System.ComponentModel.Container components = null;
 		private System.Windows.Forms.Label lblInfo;
 		private bool _complete=false;
-		private System.Threading.Thread _t;
-		private string _ver="";
-		private string _newver="";
+		private System.Threading.Thread _thread;
+		private string _verPath="";
+		private string _newverPath="";
 		private string _updateDir="";
 		//更新线程的进度，由 timer1 在窗体线程中显示
 		private string _info="";
@@ -29,10 +29,10 @@ namespace VelreVio
 		private DialogResult _result=DialogResult.None;
 		private System.Windows.Forms.Timer timer1;
 
-		public UpdateForm(string ver,string newver,string updateDir)
+		public UpdateForm(string verpath,string newverpath,string updateDir)
 		{
-			_ver=ver;
-			_newver=newver;
+			_verPath=verpath;
+			_newverPath=newverpath;
 			_updateDir=updateDir;
 			
 			//
@@ -40,8 +40,8 @@ namespace VelreVio
 			//
 			InitializeComponent();
 
-			_t=new System.Threading.Thread(new System.Threading.ThreadStart(Task));
-			_t.Start();
+			_thread=new System.Threading.Thread(new System.Threading.ThreadStart(Task));
+			_thread.Start();
 
 		}
 
@@ -69,9 +69,9 @@ namespace VelreVio
 				System.Threading.Thread.Sleep(500);
 
 				UpdateInfo newInfo=new UpdateInfo();
-				newInfo.ReadXml(_newver,XmlReadMode.Auto);
+				newInfo.ReadXml(_newverPath,XmlReadMode.Auto);
 				UpdateInfo oldInfo=new UpdateInfo();				
-				oldInfo.ReadXml(_ver,XmlReadMode.Auto);
+				oldInfo.ReadXml(_verPath,XmlReadMode.Auto);
 				_value=20;
 				UpdateInfo.UpdateRow newrow=(UpdateInfo.UpdateRow)newInfo.Update.Rows[0];
 				UpdateInfo.UpdateRow oldrow=(UpdateInfo.UpdateRow)oldInfo.Update.Rows[0];
@@ -79,47 +79,47 @@ namespace VelreVio
 				Hashtable updateFile=new Hashtable();
 				foreach(UpdateInfo._ItemRow row in newrow.GetItemRows())
 				{
-					bool hasadd=false;
+					bool found=false;
 					foreach(UpdateInfo._ItemRow olddr in olditems)
 						if(olddr.File==row.File)
 						{
 							//按版本号各段的数值比较
 							if(new Version(olddr.Ver) < new Version(row.Ver)) updateFile.Add(row.File,row.Url); 
-							hasadd=true;
+							found=true;
 							break;
 						}
-					if(!hasadd) updateFile.Add(row.File,row.Url); 
+					if(!found) updateFile.Add(row.File,row.Url); 
 				}
 
 				string cache=Path.Combine(_updateDir,"cache");
 				if(!Directory.Exists(cache)) Directory.CreateDirectory(cache);
 				if(updateFile.Count>0)
 				{
-					int max=60/updateFile.Count;
+					int step=60/updateFile.Count;
 					string bak=Path.Combine(_updateDir,"updatebak");
 					if(!Directory.Exists(bak)) Directory.CreateDirectory(bak);
 					foreach(string filename in updateFile.Keys)
 					{
 						_info="正在更新文件 "+filename+"...";
-						_value+=max;
+						_value+=step;
 						System.Diagnostics.Trace.WriteLine(DateTime.Now.ToString() +" update file:"+filename);
 						//备一份原文件
-						string p1=Path.Combine(_updateDir,filename);
-						if(File.Exists(p1)) File.Copy(p1,Path.Combine(bak,filename),true);					
+						string targetFile=Path.Combine(_updateDir,filename);
+						if(File.Exists(targetFile)) File.Copy(targetFile,Path.Combine(bak,filename),true);					
 						//将新文件放在对应位置,如文件不存在则直接创建
-						string p2=Path.Combine(cache,filename);
-						if(File.Exists(p2)) File.Copy(p2,p1,true);
+						string cachedFile=Path.Combine(cache,filename);
+						if(File.Exists(cachedFile)) File.Copy(cachedFile,targetFile,true);
 					}
 					//备一份版本文件
-					File.Copy(_ver,Path.Combine(bak,Path.GetFileName(_ver)),true);
+					File.Copy(_verPath,Path.Combine(bak,Path.GetFileName(_verPath)),true);
 				}
 				_info="正在更新版本信息...";
 				_value=85;
 				System.Threading.Thread.Sleep(300);
-				newInfo.WriteXml(_ver);
+				newInfo.WriteXml(_verPath);
 				_info="正在清理更新缓存...";
 				_value=90;
-				File.Delete(_newver);
+				File.Delete(_newverPath);
 				foreach(string file in Directory.GetFiles(cache)) File.Delete(file);
 				Directory.Delete(cache,true);
 				_value=100;
@@ -201,8 +201,8 @@ namespace VelreVio
 			//强制退出关闭线程
 			if(!_complete)
 			{
-				if(_t!=null&&_t.IsAlive)	_t.Abort();
-				_t=null;
+				if(_thread!=null&&_thread.IsAlive)	_thread.Abort();
+				_thread=null;
 			}
 		}
 

@@ -16,7 +16,7 @@ namespace ShopLib.Config
         }
         public void Reload()
         {
-            _settings = LoadConfig(this._configFile);;
+            _settings = LoadConfig(this._configFile);
         }
         // 索引
         public string this[string key]
@@ -93,7 +93,7 @@ namespace ShopLib.Config
         /// </summary>
         public static NameValueCollection LoadConfig(string configFile)
         {
-            NameValueCollection _settings = new NameValueCollection();
+            NameValueCollection settings = new NameValueCollection();
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
@@ -104,16 +104,16 @@ namespace ShopLib.Config
             if (settingNode != null)
             {
 
-                foreach (XmlNode _childNode in settingNode.ChildNodes)
+                foreach (XmlNode childNode in settingNode.ChildNodes)
                 {
                     //只读取add项（跳过注释等）
-                    if (_childNode.Name != "add")
+                    if (childNode.Name != "add")
                         continue;
-                    _settings[_childNode.Attributes["key"].InnerText] = _childNode.Attributes["value"].InnerText;
+                    settings[childNode.Attributes["key"].InnerText] = childNode.Attributes["value"].InnerText;
                 }
 
             }
-            return _settings;
+            return settings;
         }
     }
 }

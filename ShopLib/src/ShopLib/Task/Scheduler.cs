@@ -92,7 +92,7 @@ namespace ShopLib.Task
 
 			if (runOnce)
 			{
-				_taskThread = new Thread(new ThreadStart(taskMain.Invoke));
+				_taskThread = new Thread(taskMain);
 				_taskThread.CurrentCulture = Context.Current.Culture;
 				_taskThread.CurrentUICulture = Context.Current.Culture;
 				_taskThread.Start();

@@ -687,7 +687,7 @@ namespace ShopReminder.Components
 
 				if(val==null)
 				{
-					val = new EmptyServiceToke();
+					val = new EmptyServiceToken();
 				}
 
 				//保存入 cache..

@@ -128,7 +128,7 @@ namespace ZenvaDor.Protocol
 			{
 				if(_token == null)
 				{
-					_token = new EmptyServiceToke();
+					_token = new EmptyServiceToken();
 				}
 				return _token;
 			}

@@ -46,9 +46,9 @@ namespace ZenvaDor.Protocol
 	}
 
 
-	public class EmptyServiceToke : ServiceToken
+	public class EmptyServiceToken : ServiceToken
 	{
-		public EmptyServiceToke() : base("", "")
+		public EmptyServiceToken() : base("", "")
 		{}
 	}
 }

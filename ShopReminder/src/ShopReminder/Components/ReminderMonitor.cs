@@ -439,7 +439,7 @@ namespace ShopReminder.Components
 		}
 		private void OnNewOrderReceived(orders neworders)
 		{
-			Context.Current.AppLog.WriteDebug("Monitor:" + ((orders)neworders).order.Rows.Count.ToString() + " New Orders Received");
+			Context.Current.AppLog.WriteDebug("Monitor:" + neworders.order.Rows.Count.ToString() + " New Orders Received");
 			if(NewOrderReceived != null)
 			{
 				NewOrderReceived(neworders);
@@ -460,7 +460,7 @@ namespace ShopReminder.Components
 		}
 		private void OnNewOrderMessageReceived(orderMessages messages)
 		{
-			Context.Current.AppLog.WriteDebug("Monitor:" + ((orderMessages)messages).orderMessage.Rows.Count.ToString() + " New Orders Messages Received");
+			Context.Current.AppLog.WriteDebug("Monitor:" + messages.orderMessage.Rows.Count.ToString() + " New Orders Messages Received");
 			if(NewOrderMessageReceived != null)
 			{
 				NewOrderMessageReceived(messages);
@@ -468,7 +468,7 @@ namespace ShopReminder.Components
 		}
 		private void OnNewShopBbsReceived(shopBbsList bbs)
 		{
-			Context.Current.AppLog.WriteDebug("Monitor:" + ((shopBbsList)bbs).shopBbs.Rows.Count.ToString() + " New Shop BBS Received");
+			Context.Current.AppLog.WriteDebug("Monitor:" + bbs.shopBbs.Rows.Count.ToString() + " New Shop BBS Received");
 			if(NewShopBbsReceived != null)
 			{
 				NewShopBbsReceived(bbs);
@@ -476,7 +476,7 @@ namespace ShopReminder.Components
 		}
 		private void OnNewGoodsCommentReceived(goodsComments comments)
 		{
-			Context.Current.AppLog.WriteDebug("Monitor:" + ((goodsComments)comments).goodsComment.Rows.Count.ToString() + " New Goods Comment Received");
+			Context.Current.AppLog.WriteDebug("Monitor:" + comments.goodsComment.Rows.Count.ToString() + " New Goods Comment Received");
 			if(NewGoodsCommentReceived != null)
 			{
 				NewGoodsCommentReceived(comments);

@@ -94,8 +94,7 @@ namespace ShopReminder.Components
 				OrderControl control = new OrderControl();
 				if (_date.Length == 6)
 				{
-					string _month = _date;
-					string dir = Path.Combine(SysConfig.OrderDataPath,_month);
+					string dir = Path.Combine(SysConfig.OrderDataPath,_date);
 					FileHelper.EnsurePath(dir);
                     
 					ArrayList fileList = new ArrayList();
@@ -108,10 +107,10 @@ namespace ShopReminder.Components
 							fileList.Add(fileName);
 						}
 					}
-					int incement = 0;
+					int increment = 0;
 					if (fileList.Count > 0)
 					{
-						incement = 80/fileList.Count;
+						increment = 80/fileList.Count;
 					}
 					foreach (string fileName in fileList)
 					{
@@ -122,14 +121,14 @@ namespace ShopReminder.Components
 							orders.ReadXml(fileFull,System.Data.XmlReadMode.Auto);
 							if (orders.order.Rows.Count > 0)
 							{
-								int orderIncreament = incement/orders.order.Rows.Count;
+								int orderIncrement = increment/orders.order.Rows.Count;
 								OrderControl innerControl = new OrderControl();
 								//先放入本地的订单，取不到最新信息的订单保留原样
 								innerControl.Push(orders);
 								foreach (orders.orderRow row in orders.order.Rows)
 								{
 									ReceiveOperationProgress(progress);
-									progress = progress + orderIncreament;
+									progress = progress + orderIncrement;
 									proxy.GetOrder(SysConfig.ShopID,row.orderid,false,0,0);
 									if (proxy.Orders != null && proxy.Orders.order.Rows.Count > 0)
 									{
@@ -142,7 +141,7 @@ namespace ShopReminder.Components
 							else
 							{
 								ReceiveOperationProgress(progress);
-								progress = progress + incement;
+								progress = progress + increment;
 							}
 							control.InitOrderDataSet(_allOrders);
 						}
@@ -155,20 +154,19 @@ namespace ShopReminder.Components
 				}
 				else if (_date.Length == 8)
 				{
-					string _day = _date;
-					string dir = Path.Combine(SysConfig.OrderDataPath,_day.Substring(0,6));
+					string dir = Path.Combine(SysConfig.OrderDataPath,_date.Substring(0,6));
 					FileHelper.EnsurePath(dir);
-					string file = Path.Combine(dir,_day + ".dat");
+					string file = Path.Combine(dir,_date + ".dat");
 					if (File.Exists(file))
 					{
 						try
 						{
 							orders orders = new orders();
 							orders.ReadXml(file,System.Data.XmlReadMode.Auto);
-							int increament = 0;
+							int increment = 0;
 							if (orders.order.Rows.Count > 0)
 							{
-								increament = 80/orders.order.Rows.Count;
+								increment = 80/orders.order.Rows.Count;
 							}
 							OrderControl innerControl = new OrderControl();
 							//先放入本地的订单，取不到最新信息的订单保留原样
@@ -176,7 +174,7 @@ namespace ShopReminder.Components
 							foreach (orders.orderRow row in orders.order.Rows)
 							{
 								ReceiveOperationProgress(progress);
-								progress = progress + increament;
+								progress = progress + increment;
 								try
 								{
 									proxy.GetOrder(SysConfig.ShopID,row.orderid,false,0,0);

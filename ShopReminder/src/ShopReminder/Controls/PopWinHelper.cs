@@ -20,7 +20,7 @@ namespace ShopReminder.Controls
 		/// <summary>
 		/// 消息提示的外观
 		/// </summary>
-		public static void InitializePopWin2(PopWinNotifier popWin)
+		public static void InitializeMessagePopWin(PopWinNotifier popWin)
 		{
 			popWin.Text = "ShopEx小信使";
 			popWin.BackColor = Color.FromArgb(255, 250, 225);

@@ -157,11 +157,11 @@ namespace ShopReminder
 			FileHelper.EnsurePath(tmpMonthPath);
 
 			ArrayList dayList = new ArrayList();
-			Regex dateYearMonth = new Regex(@"^\d{8}$");
+			Regex dateYearMonthDay = new Regex(@"^\d{8}$");
 			foreach (string file in Directory.GetFiles(tmpMonthPath, "*.dat"))
 			{
 				string tmp = Path.GetFileNameWithoutExtension(file);
-				if (dateYearMonth.IsMatch(tmp))
+				if (dateYearMonthDay.IsMatch(tmp))
 				{
 					dayList.Add(tmp);
 				}
@@ -187,8 +187,7 @@ namespace ShopReminder
 		{
 			orders.orderRow currOrder = (orders.orderRow)((DataRowView)this.BindingContext[_showOrderControl.Orders.order.DefaultView]
 				.Current).Row;
-			orders o = _showOrderControl.CloneOrdersByOrderID(currOrder.orderid.ToString());
-			OrderForm form = new OrderForm(o, false);
+			OrderForm form = new OrderForm(_showOrderControl.CloneOrdersByOrderID(currOrder.orderid.ToString()), false);
 			form.Text = Context.Current.GetResString("OrderPrefix") + currOrder.orderid.ToString();
 			form.ShowDialog(this);
 			if (form.OrderChanged)
@@ -240,8 +239,7 @@ namespace ShopReminder
 				/////读取datagrid配置，并配置datagrid的table-style
 				if (dtgOrders.TableStyles.Count == 0)
 				{
-					dataConfig dc = SysConfig.LoadDataConfig();
-					SetDataGridStyle(dc);
+					SetDataGridStyle(SysConfig.LoadDataConfig());
 				}
 				SetActionControlState();
 
@@ -293,8 +291,7 @@ namespace ShopReminder
 					/////读取datagrid配置，并配置datagrid的table-style
 					if (dtgOrders.TableStyles.Count == 0)
 					{
-						dataConfig dc = SysConfig.LoadDataConfig();
-						SetDataGridStyle(dc);
+						SetDataGridStyle(SysConfig.LoadDataConfig());
 					}
 					SetActionControlState();
 
@@ -758,7 +755,7 @@ namespace ShopReminder
 		DataGrid.HitTestInfo lastHti = null;
 		private void TextBox_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if (e.Button == MouseButtons.Left && lastHti != null && DateTime.Now < gridMouseDownTime.AddMilliseconds((double)SystemInformation.DoubleClickTime))
+			if (e.Button == MouseButtons.Left && lastHti != null && DateTime.Now < gridMouseDownTime.AddMilliseconds(SystemInformation.DoubleClickTime))
 			{
 				this.BindingContext[this.dtgOrders.DataSource].Position = lastHti.Row;
 				ControlHelper.ClearDataGridSelection(this.dtgOrders, this.BindingContext[this.dtgOrders.DataSource].Count);

@@ -262,8 +262,7 @@ namespace ShopReminder
 				//必须设置表格样式(仅第一次时设置)
 				if(this.dtgOrderMessage.TableStyles.Count==0)
 				{
-					dataConfig dc=SysConfig.LoadDataConfig();
-					this.SetDataGridStyle(dc);
+					this.SetDataGridStyle(SysConfig.LoadDataConfig());
 				}
 
 				//显示数据
@@ -316,9 +315,9 @@ namespace ShopReminder
 
 			//显示进度框
 			ProgressForm frm=null;
-			string to=string.Empty;
+			string url=string.Empty;
 
-			string tt=string.Empty;
+			string tempUrl=string.Empty;
 
 			if(tabControl1.SelectedTab==this.tabOrderMessage)
 			{
@@ -337,22 +336,22 @@ namespace ShopReminder
 						//检查是否获取ID成功
 						if(op.SessionID!=string.Empty)
 						{
-							to=SysConfig.RedirectUrl+"?token="+op.SessionID+"&url=";
+							url=SysConfig.RedirectUrl+"?token="+op.SessionID+"&url=";
 
 							//定位到订单回复页的地址(使用了订单号作为订单ID，这种做法在网店版适用、不保险)
-							tt=SysConfig.AdminOrderMessageUrl+"?id="+omr.orderid;
+							tempUrl=SysConfig.AdminOrderMessageUrl+"?id="+omr.orderid;
 
 							//格式化地址并转换
-							to+=HttpUtility.UrlEncode(Utils.FormalUrl(tt));
+							url+=HttpUtility.UrlEncode(Utils.FormalUrl(tempUrl));
 
 							//添加自动登录参数（登录由会话ID完成，密码不放进浏览器地址）
-							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
+							url=url+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
 
 							//规范化链接地址
-							to=Utils.FormalUrl(to);
+							url=Utils.FormalUrl(url);
 
 							//打开页面
-							Utils.GoUrl(to);
+							Utils.GoUrl(url);
 						}
 						else
 						{
@@ -382,20 +381,20 @@ namespace ShopReminder
 						//检查是否获取ID成功
 						if(op.SessionID!=string.Empty)
 						{
-							to=SysConfig.RedirectUrl+"?token="+op.SessionID+"&url=";
+							url=SysConfig.RedirectUrl+"?token="+op.SessionID+"&url=";
 
 							//定位到商店留言管理页的地址
-							tt=SysConfig.AdminShopBbsUrl+"?id="+sbr.id.ToString();
-							to+=HttpUtility.UrlEncode(Utils.FormalUrl(tt));
+							tempUrl=SysConfig.AdminShopBbsUrl+"?id="+sbr.id.ToString();
+							url+=HttpUtility.UrlEncode(Utils.FormalUrl(tempUrl));
 
 							//添加自动登录参数（登录由会话ID完成，密码不放进浏览器地址）
-							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
+							url=url+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
 
 							//规范化链接地址
-							to=Utils.FormalUrl(to);
+							url=Utils.FormalUrl(url);
 
 							//打开页面
-							Utils.GoUrl(to);
+							Utils.GoUrl(url);
 						}
 						else
 						{
@@ -425,20 +424,20 @@ namespace ShopReminder
 						//检查是否获取ID成功
 						if(op.SessionID!=string.Empty)
 						{
-							to=SysConfig.RedirectUrl+"?token="+op.SessionID+"&url=";
+							url=SysConfig.RedirectUrl+"?token="+op.SessionID+"&url=";
 
 							//定位到商品评论管理页的地址
-							tt=SysConfig.AdminGoodsCommentUrl+"?id="+gcr.id.ToString();
-							to+=HttpUtility.UrlEncode(Utils.FormalUrl(tt));
+							tempUrl=SysConfig.AdminGoodsCommentUrl+"?id="+gcr.id.ToString();
+							url+=HttpUtility.UrlEncode(Utils.FormalUrl(tempUrl));
 
 							//添加自动登录参数（登录由会话ID完成，密码不放进浏览器地址）
-							to=to+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
+							url=url+"&uid="+HttpUtility.UrlEncode(SysConfig.ServerAdminUser)+"&loginas="+SysConfig.ServerAdminLoginAs;
 
 							//规范化链接地址
-							to=Utils.FormalUrl(to);
+							url=Utils.FormalUrl(url);
 
 							//打开页面
-							Utils.GoUrl(to);
+							Utils.GoUrl(url);
 						}
 						else
 						{
@@ -704,13 +703,13 @@ namespace ShopReminder
 		/// <param name="e"></param>
 		private void trvDate_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
-			bool ab=false;
+			bool isMonthNode=false;
 			if(e.Node.Tag!=null&&e.Node.Tag.ToString().Length==6)
 			{
-				ab=true;
+				isMonthNode=true;
 				LoadDataProgress(e.Node.Tag.ToString());
 			}
-			this.tbtRefreshData.Enabled=ab;
+			this.tbtRefreshData.Enabled=isMonthNode;
 		}
 
 		/// <summary>

@@ -206,8 +206,7 @@ namespace ShopReminder
 
 			if (order.buyerinfo.Rows.Count > 0)
 			{
-				orders.buyerinfoRow row = (orders.buyerinfoRow)order.buyerinfo.Rows[0];
-				BindRow(row, "buyerinfo_", dc);
+				BindRow(order.buyerinfo.Rows[0], "buyerinfo_", dc);
 			}
 		}
 
@@ -267,15 +266,15 @@ namespace ShopReminder
 		}
 		private Label GetLabelByID(string id)
 		{
-			foreach (Control allControl in this.panel1.Controls)
+			foreach (Control control in this.panel1.Controls)
 			{
-				if (allControl is GroupBox)
+				if (control is GroupBox)
 				{
-					foreach (Control childControl in allControl.Controls)
+					foreach (Control childControl in control.Controls)
 					{
 						if (childControl is Label)
 						{
-							if (((Label)childControl).Name == id)
+							if (childControl.Name == id)
 								return (Label)childControl;
 						}
 					}

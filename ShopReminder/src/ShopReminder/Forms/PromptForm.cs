@@ -96,7 +96,7 @@ namespace ShopReminder
 			InitializeComponent();
 
 			this.Text = Context.Current.GetResString("PromptForm.Text");
-			((Control)this.lblInfo).Text = Context.Current.GetResString("PromptForm.lblInfo.Text");
+			this.lblInfo.Text = Context.Current.GetResString("PromptForm.lblInfo.Text");
 
 			this.cmiNotify.Text = Context.Current.GetResString("PromptForm.cmiNotify.Text");
 			this.cmiMonitorStatus.Text = Context.Current.GetResString("PromptForm.cmiMonitorStatus.Text");
@@ -491,7 +491,7 @@ namespace ShopReminder
 			{
 				MessageBase info = this._orderMessage;
 				PopWinNotifier pw = new PopWinNotifier();
-				PopWinHelper.InitializePopWin2(pw);
+				PopWinHelper.InitializeMessagePopWin(pw);
 				pw.ContentClick += new EventHandler(pwOrderMessage_ContentClick);
 				pw.VisibleChanged += new EventHandler(pw_VisibleChanged);
 
@@ -506,7 +506,7 @@ namespace ShopReminder
 			{
 				MessageBase info = this._shopBbs;
 				PopWinNotifier pw = new PopWinNotifier();
-				PopWinHelper.InitializePopWin2(pw);
+				PopWinHelper.InitializeMessagePopWin(pw);
 				pw.ContentClick += new EventHandler(pwShopBbs_ContentClick);
 				pw.VisibleChanged += new EventHandler(pw_VisibleChanged);
 
@@ -521,7 +521,7 @@ namespace ShopReminder
 			{
 				MessageBase info = this._goodsComment;
 				PopWinNotifier pw = new PopWinNotifier();
-				PopWinHelper.InitializePopWin2(pw);
+				PopWinHelper.InitializeMessagePopWin(pw);
 				pw.ContentClick += new EventHandler(pwGoodsComment_ContentClick);
 				pw.VisibleChanged += new EventHandler(pw_VisibleChanged);
 

@@ -133,9 +133,9 @@ namespace ShopReminder
 
 		private void SetSoundControl()
 		{
-			bool s = (this.cmbSound.SelectedIndex == 2);
-			this.txtSound.Visible = s;
-			this.btnBrowerSound.Visible = s;
+			bool isCustomSound = (this.cmbSound.SelectedIndex == 2);
+			this.txtSound.Visible = isCustomSound;
+			this.btnBrowerSound.Visible = isCustomSound;
 			this.btnPlaySound.Enabled = !(this.cmbSound.SelectedIndex == 0);
 		}
 
@@ -465,7 +465,7 @@ namespace ShopReminder
 
 		private void updCheckInterval_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			int s = (int)e.KeyChar;
+			int s = e.KeyChar;
 
 			if (s!=8 && (s<48 || s>57))
 				e.Handled = true;
@@ -473,7 +473,7 @@ namespace ShopReminder
 
 		private void updCheckTimeout_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			int s = (int)e.KeyChar;
+			int s = e.KeyChar;
 
 			if (s!=8 && (s<48 || s>57))
 				e.Handled = true;
